@@ -1,5 +1,6 @@
 using UnityEngine;
 using radium;
+using Material = radium.Material;
 
 public class AddGreyGrass : IVoxelGenerator {
 	

@@ -131,7 +131,7 @@ public class BaseSpell : MonoBehaviour{
 	/// reports 0.
 	/// </summary>
 	public float GetAmmo(){
-		if(wandType == Wand.TERRA){
+		if(wandType == Wand.EARTH){
 			return inventory.GetResourceAmount(Collectables.ADAMANT);
 		}else if(wandType == Wand.FIRE){
 			return inventory.GetResourceAmount(Collectables.FLAMESTONE);
@@ -147,7 +147,7 @@ public class BaseSpell : MonoBehaviour{
 	}
 	
 	public void ConsumeAmmo(int ammo){
-		if(wandType == Wand.TERRA){
+		if(wandType == Wand.EARTH){
 			inventory.ConsumeResourceIfEnough(Collectables.ADAMANT, ammo);
 		}else if(wandType == Wand.FIRE){
 			inventory.ConsumeResourceIfEnough(Collectables.FLAMESTONE, ammo);

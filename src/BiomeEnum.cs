@@ -13,4 +13,5 @@ public enum BiomeEnum
     SINKING_WOOD,
     SINKING_CLIFFS,
     GASPING_BURROWS,
+    NONE,
 }

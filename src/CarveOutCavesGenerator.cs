@@ -1,6 +1,7 @@
 using UnityEngine;
 using LibNoise;
 using radium;
+using Material = radium.Material;
 using System;
 
 public class CarveOutCavesGenerator : IVoxelGenerator {

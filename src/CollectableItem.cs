@@ -42,7 +42,7 @@ public class CollectableItem : MonoBehaviour {
 			body.maxDepenetrationVelocity = 0.1f;
 		}
 
-		source = SoundUtils.AddAudioSource(this.gameObject, isGlobal:true);
+		source = SoundUtils.AddAudioSource(this.gameObject, spatial:true);
 
 		// 0 is 2D, 1 is 3D
 		source.spatialBlend = 0.5f;
@@ -90,7 +90,7 @@ public class CollectableItem : MonoBehaviour {
 		// A consume attempt is refused only when the stomach and the storage are both full. Either
 		// one with room lets the pickup continue.
 		if ( (storageFull && !consume) || (consume && player.StomachFull() && storageFull)) {
-			HUDNotifications.instance.AddMessage("I can't carry anymore " + resource.label + "s", displayNow:false);
+			HUDNotifications.instance.AddMessage("I can't carry anymore " + resource.label + "s", false);
 			// Refusal turns the interactable off for three seconds so the same message does not
 			// repeat every frame.
 			StartCoroutine(TemporarilyDisableInteractable());

@@ -1,4 +1,5 @@
 using UnityEngine;
+using radium;
 
 /// <summary>
 /// Debug keys 1 to 5 drive the dock cinematic: stamp the dock, toggle the two motwort objects, snap

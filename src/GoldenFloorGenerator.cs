@@ -1,6 +1,7 @@
 using UnityEngine;
 using LibNoise; 
 using radium; 
+using Material = radium.Material;
 /// <summary>
 /// Lays a dirt floor that falls off linearly with distance from the terrain centre.
 /// </summary>

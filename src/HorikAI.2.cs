@@ -1,6 +1,7 @@
 using SSAA;
 using UnityEngine;
 
+#if HORIK_SHORT_COPY // HorikIdle and HorikPatrol are built from HorikAI.cs, the fuller copy
 public class HorikIdle : State
 {
 	private HorikAI ai;
@@ -85,6 +86,7 @@ public class HorikPatrol : State
 		}
 	}
 }
+#endif
 
 public class HorikAggro : State
 {

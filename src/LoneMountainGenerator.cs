@@ -1,6 +1,7 @@
 using UnityEngine;
 using LibNoise;
 using radium;
+using Material = radium.Material;
 
 /// <summary>
 /// Builds a single banded mountain around the terrain centre, tallest in the middle.

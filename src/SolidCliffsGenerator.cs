@@ -1,6 +1,7 @@
 using UnityEngine;
 using LibNoise;
 using radium;
+using Material = radium.Material;
 
 /// <summary>
 /// Lays a dirt floor and then banded cliffs shaped by two mound noises, limited to the masked

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using radium;
+using Material = UnityEngine.Material;
 
 public class TerrainChunk
 {

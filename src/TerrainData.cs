@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using radium;
+using Material = UnityEngine.Material;
 using System.Collections.Generic;
 
 /// <summary>

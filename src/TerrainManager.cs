@@ -5,6 +5,7 @@ using System.Linq;
 using System;
 using System.Threading;
 using radium;
+using Material = UnityEngine.Material;
 
 public class TerrainManager : MonoBehaviour
 {
@@ -171,6 +172,7 @@ public class TerrainManager : MonoBehaviour
 
 		//set current biome
 		switch (this.biome) {
+		case BiomeEnum.DEEPROOT_GROVE:
 		case BiomeEnum.FLORID_VALE:
 			this.currentBiome = new FloridVale (this);
 			break;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using radium;
-using Vox;
+using static Vox;
 
 /// <summary>
 /// One pending placement of a prefab in a chunk. The manager calls CheckNextSpot repeatedly; each

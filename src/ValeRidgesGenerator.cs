@@ -1,6 +1,7 @@
 using UnityEngine;
 using LibNoise; 
 using radium; 
+using Material = radium.Material;
 
 /// <summary>
 /// Builds ridges whose height falls off with distance from the terrain centre.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using LibNoise;
 using radium;
+using Material = radium.Material;
 
 public class VolcanoFloorGenerator : IVoxelGenerator {
 	

@@ -1,6 +1,7 @@
 using UnityEngine;
 using LibNoise;
 using radium;
+using Material = radium.Material;
 
 /// <summary>
 /// Fills columns with banded stone wherever 3D cave noise is dense enough, within the masked biome.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using radium;
+using Material = UnityEngine.Material;
 using UnityEngine;
 
 // single voxel as voxel, material, and of course position

@@ -76,7 +76,7 @@ public class VoxelPathfinder
 					// Run A* calculations
 					if(job.path != null)
 					{
-						if(job.path.settings.pathSurface == PathSurface.Ground)
+						if(job.path.settings.pathSurface == PathSettings.PathSurface.FLAT)
 						{
 							a_star_ground.CalculatePath(job);
 						}

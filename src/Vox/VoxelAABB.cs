@@ -1,7 +1,7 @@
 using UnityEngine;
 using radium;
 
-namespace Vox
+namespace VoxTools
 {
 	/// <summary>
 	/// Bounds are stored as bytes, so each coordinate must lie from 0 to 255.

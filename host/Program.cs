@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// The start: builds scene "startup", then runs frames. Each line on standard input names keys
+	/// (KeyCode names) pressed together for one frame; "wait N" runs N frames; "look" prints the
+	/// screen. At the end of input the pending frames run and the program quits.
+	/// </summary>
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			Scenes.Install();
+			Engine.LoadScene("startup");
+			Run(Console.In, Console.Out);
+			return 0;
+		}
+
+		/// <summary>
+		/// Runs the typed commands, then quits as Application.Quit does.
+		/// </summary>
+		public static void Run(TextReader input, TextWriter output)
+		{
+			string line;
+			while (!Engine.quitRequested && (line = input.ReadLine()) != null)
+			{
+				Command(line.Trim(), output);
+			}
+			if (!Engine.quitRequested)
+			{
+				RunFrames(2);
+			}
+			PlayerPrefs.Save();
+		}
+
+		public static void Command(string line, TextWriter output)
+		{
+			if (line.Length == 0 || line.StartsWith("#"))
+			{
+				return;
+			}
+			string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words[0] == "wait")
+			{
+				RunFrames(words.Length > 1 ? int.Parse(words[1]) : 1);
+			}
+			else if (words[0] == "look")
+			{
+				Look.Print(output);
+			}
+			else
+			{
+				foreach (string word in words)
+				{
+					KeyCode key;
+					if (Enum.TryParse(word, true, out key))
+					{
+						Input.PressKey(key);
+					}
+					else
+					{
+						output.WriteLine("unknown key: " + word);
+					}
+				}
+				// the frame the keys are down, then the frame they are released in
+				RunFrames(2);
+			}
+		}
+
+		public static void RunFrames(int count)
+		{
+			for (int i = 0; i < count && !Engine.quitRequested; i++)
+			{
+				Engine.Frame();
+			}
+		}
+	}
+}
