@@ -18,7 +18,10 @@ namespace Host
 			switch (scene)
 			{
 				case "startup": Engine.Build(Startup); break;
-				default: Engine.Log("scene " + scene + " is not built by the host yet"); break;
+				case "level_select": Engine.Build(LevelSelect); break;
+				case "procedural_level": Engine.Build(ProceduralLevel); break;
+				case "end_cutscene": Engine.Build(EndCutscene); break;
+				default: Engine.Log("no scene named " + scene); break;
 			}
 		}
 

@@ -64,6 +64,28 @@ namespace UnityEngine
                     f.SetValue(to, v);
         }
 
+        /// <summary>What a scene load gives a script's serialized fields that are left null: empty strings, arrays and lists, new events, curves and [Serializable] objects.</summary>
+        internal static void Defaults(object o, Type t, int depth)
+        {
+            for (; t != null && t != typeof(object) && !core.Contains(t); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && f.GetValue(o) == null && Blank(f.FieldType, depth) is object v)
+                        f.SetValue(o, v);
+        }
+
+        static object Blank(Type type, int depth)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || depth >= 8 || type.GetConstructor(Type.EmptyTypes) == null) return null;
+            bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+            if (!list && !typeof(UnityEvent).IsAssignableFrom(type) && type != typeof(AnimationCurve)
+                && !(type.IsDefined(typeof(SerializableAttribute), false) && type.Namespace?.StartsWith("System") != true)) return null;
+            var n = Activator.CreateInstance(type);
+            if (!list) Defaults(n, type, depth + 1);
+            return n;
+        }
+
         /// <summary>The clone's value for a field value; false leaves the clone's own initial value.</summary>
         static bool Value(object v, Dictionary<Object, Object> map, bool engine, int depth, out object r)
         {

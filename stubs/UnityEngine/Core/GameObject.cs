@@ -44,6 +44,7 @@ namespace UnityEngine
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.type) == null) AddComponent(r.type);
             var c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour) Cloner.Defaults(c, type, 0);
             Attach(c);
             if (c is MonoBehaviour mb) Engine.Sync(mb);
             return c;
