@@ -151,10 +151,10 @@ public class ArgonLoadGame : MonoBehaviour {
 
     string GetHoursPlayedString(SaveGame save)
     {
-        // Whole seconds; TimeSpan.Hours drops full days, so 90000 seconds shows 01h:00m.
-        float hoursPlayed = save.ints["seconds_played"];
+        // Whole seconds of every level played; a save that has played none has no total yet.
+        save.ints.TryGetValue("seconds_played_total", out int hoursPlayed);
         TimeSpan ts = TimeSpan.FromSeconds(hoursPlayed);
-        return string.Format("{0:D2}h:{1:D2}m", ts.Hours, ts.Minutes);
+        return string.Format("{0:D2}h:{1:D2}m", (int)ts.TotalHours, ts.Minutes);
     }
 
     string GetDateStartedString(SaveGame save)

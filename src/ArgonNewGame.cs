@@ -48,11 +48,11 @@ public class ArgonNewGame : MonoBehaviour {
         save.CreateNewGameData();
         switch (gift)
         {
-            // Wand 0 sets the nightmare flag; wand 1 leaves the defaults.
             case 0:
-                save.SetInt("nightmare", 1);
+                save.SetInt("vital_twig", 1);
                 break;
             case 1:
+                save.SetInt("charred_switch", 1);
                 break;
         }
         SaveLoad.instance.SaveCurrentGame();

@@ -17,6 +17,14 @@ public class GameOptionsUI : MonoBehaviour
 		Initialize();
 	}
 
+	/// <summary>
+	/// Showing the panel again reloads the values, which a settings reset may have changed.
+	/// </summary>
+	void OnEnable()
+	{
+		if (settings != null) Initialize();
+	}
+
     /// <summary>
     /// ArgonSettings.instance must exist before this Start, or settings stays null and every Apply
     /// call fails.

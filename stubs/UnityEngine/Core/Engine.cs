@@ -52,6 +52,7 @@ namespace UnityEngine
                 Time.fixedNow += Time.fixedDeltaTime;
                 Time.inFixed = true;
                 Pass("FixedUpdate");
+                Physics.Simulate();
                 Time.inFixed = false;
             }
             Pass("Update");
@@ -67,10 +68,13 @@ namespace UnityEngine
             Input.Advance();
         }
 
+        static readonly List<MonoBehaviour> passing = new List<MonoBehaviour>();
+        /// <summary>Sends the message to the behaviours live when the pass begins: one enabled during it joins from the next pass.</summary>
         static void Pass(string message)
         {
-            for (int i = 0, n = behaviours.Count; i < n && i < behaviours.Count; i++)
-                if (behaviours[i].live && behaviours[i].started) Send(behaviours[i], message);
+            passing.Clear();
+            foreach (var mb in behaviours) if (mb.live && mb.started) passing.Add(mb);
+            foreach (var mb in passing) if (mb.live) Send(mb, message);
         }
 
         /// <summary>Runs build with Awake/OnEnable held back, then sends them to the held components in creation order.</summary>

@@ -17,6 +17,7 @@ namespace UnityEngine
     public class AnimationCurve
     {
         readonly List<Keyframe> k = new List<Keyframe>();
+        public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { foreach (var key in keys) Insert(key); }
 
         public int length => k.Count;
