@@ -7,7 +7,8 @@ namespace Host
 {
 	/// <summary>
 	/// The screen stand-in: prints the scene and every active UI element by name with the text the
-	/// game gave it; the current menu selection is marked with '>'.
+	/// game gave it; the current menu selection is marked with '>', the chosen row of a list with
+	/// '*', and a toggle shows [on] or [off].
 	/// </summary>
 	public static class Look
 	{
@@ -32,7 +33,12 @@ namespace Host
 			StringBuilder line = new StringBuilder(new string(' ', depth * 2));
 			ArgonSelectionManager manager = ArgonSelectionManager.instance;
 			bool selected = manager != null && manager.current != null && manager.current.gameObject == t.gameObject;
-			line.Append(selected ? "> " : "").Append(t.name);
+			line.Append(selected ? "> " : "").Append(ChosenRow(t) ? "* " : "").Append(t.name);
+			ArgonToggleSelectableImage toggle = t.GetComponent<ArgonToggleSelectableImage>();
+			if (toggle != null)
+			{
+				line.Append(toggle.GetState() ? " [on]" : " [off]");
+			}
 			TextMeshProUGUI text = t.GetComponent<TextMeshProUGUI>();
 			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
 			{
@@ -43,6 +49,12 @@ namespace Host
 			{
 				Print(t.GetChild(i), depth + 1, output);
 			}
+		}
+
+		static bool ChosenRow(Transform t)
+		{
+			ArgonScrollList list = t.parent != null ? t.parent.GetComponentInParent<ArgonScrollList>() : null;
+			return list != null && list.GetItems() != null && list.GetItems().Count > 1 && list.GetSelectedItem().gameObject == t.gameObject;
 		}
 	}
 }
