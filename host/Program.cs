@@ -6,8 +6,8 @@ namespace Host
 {
 	/// <summary>
 	/// The start: builds scene "startup", then runs frames. Each line on standard input names keys
-	/// (KeyCode names) pressed together for one frame; "wait N" runs N frames; "look" prints the
-	/// screen. At the end of input the pending frames run and the program quits.
+	/// (KeyCode names) pressed together for one frame; "hold N keys" holds them down for N frames;
+	/// "wait N" runs N frames; "look" prints the screen. At the end of input the pending frames run and the program quits.
 	/// </summary>
 	public static class Program
 	{
@@ -51,22 +51,36 @@ namespace Host
 			{
 				Look.Print(output);
 			}
+			else if (words[0] == "hold" && words.Length > 2)
+			{
+				for (int i = int.Parse(words[1]); i > 0 && !Engine.quitRequested; i--)
+				{
+					Press(words, 2, output);
+					Engine.Frame();
+				}
+				RunFrames(1);
+			}
 			else
 			{
-				foreach (string word in words)
-				{
-					KeyCode key;
-					if (Enum.TryParse(word, true, out key))
-					{
-						Input.PressKey(key);
-					}
-					else
-					{
-						output.WriteLine("unknown key: " + word);
-					}
-				}
+				Press(words, 0, output);
 				// the frame the keys are down, then the frame they are released in
 				RunFrames(2);
+			}
+		}
+
+		static void Press(string[] words, int first, TextWriter output)
+		{
+			for (int i = first; i < words.Length; i++)
+			{
+				KeyCode key;
+				if (Enum.TryParse(words[i], true, out key))
+				{
+					Input.PressKey(key);
+				}
+				else
+				{
+					output.WriteLine("unknown key: " + words[i]);
+				}
 			}
 		}
 
