@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 
@@ -11,11 +12,21 @@ namespace Host
 	/// </summary>
 	public static class Program
 	{
+		/// <summary>
+		/// The start paces frames at 0.02 s of real time, as a running game does, so the terrain's
+		/// worker threads get the time they would have; tests run frames unpaced.
+		/// </summary>
+		static bool realTime;
+		static readonly Stopwatch clock = Stopwatch.StartNew();
+
 		public static int Main(string[] args)
 		{
 			Scenes.Install();
+			realTime = true;
 			Engine.LoadScene("startup");
 			Run(Console.In, Console.Out);
+			// quitting destroys every object, which stops the terrain's worker threads
+			Engine.Reset();
 			return 0;
 		}
 
@@ -56,7 +67,7 @@ namespace Host
 				for (int i = int.Parse(words[1]); i > 0 && !Engine.quitRequested; i--)
 				{
 					Press(words, 2, output);
-					Engine.Frame();
+					Frame();
 				}
 				RunFrames(1);
 			}
@@ -88,7 +99,21 @@ namespace Host
 		{
 			for (int i = 0; i < count && !Engine.quitRequested; i++)
 			{
-				Engine.Frame();
+				Frame();
+			}
+		}
+
+		static void Frame()
+		{
+			Engine.Frame();
+			if (realTime)
+			{
+				long late = clock.ElapsedMilliseconds;
+				if (late < 20)
+				{
+					System.Threading.Thread.Sleep((int)(20 - late));
+				}
+				clock.Restart();
 			}
 		}
 	}

@@ -166,13 +166,12 @@ public class TerrainManager : MonoBehaviour
 		chunkDoneCallbacks = new List<OnChunkDoneEvent> ();
 		terrainDoneCallbacks = new List<OnTerrainDoneEvent> ();
 
-		if (this.biome == BiomeEnum.NONE) {
+		if (this.biome == BiomeEnum.NONE || this.biome == BiomeEnum.DEEPROOT_GROVE) {
 			this.biome = BiomeEnum.FLORID_VALE;
 		}
 
 		//set current biome
 		switch (this.biome) {
-		case BiomeEnum.DEEPROOT_GROVE:
 		case BiomeEnum.FLORID_VALE:
 			this.currentBiome = new FloridVale (this);
 			break;
@@ -1375,7 +1374,7 @@ public class TerrainManager : MonoBehaviour
                     lock (this.chunks_to_fill)
                     {
                         if (this.chunks_to_fill.Count <= 0)
-							continue;
+							break;
                         var chunk_to_try = this.chunks_to_fill.Peek();
                         if (data.readyChunks.TryGetValue(chunk_to_try, out curChunk))
                         {
