@@ -1,44 +1,9 @@
-using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class WorldTest : World
+public class WorldTest : LevelWorld
 {
-	/// <summary>
-	/// Starts procedural_level from a new game's save set to the biome, on a terrain of the given
-	/// chunk count a side (0: the game's own size).
-	/// </summary>
-	TerrainManager LoadLevel(int biome, int chunksAlong)
-	{
-		SaveLoad save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
-		save.CreateNewGameData();
-		save.SetInt("current_level_biome", biome);
-		if (chunksAlong > 0)
-		{
-			Engine.Build(() =>
-			{
-				TerrainData data = new GameObject("TerrainData").AddComponent<TerrainData>();
-				data.chunksAlongX = data.chunksAlongZ = chunksAlong;
-			});
-		}
-		Engine.LoadScene("procedural_level");
-		return TerrainManager.instance;
-	}
-
-	/// <summary>
-	/// Runs frames until done holds, failing after five minutes.
-	/// </summary>
-	static void RunUntil(System.Func<bool> done)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
-		{
-			Assert.True(clock.Elapsed.TotalSeconds < 300, "timed out");
-			Engine.Frame();
-		}
-	}
-
 	[Theory]
 	[InlineData(0)]
 	[InlineData(1)]
