@@ -5,16 +5,13 @@ namespace Host
 	public static partial class Scenes
 	{
 		/// <summary>
-		/// The prefabs TerrainPrefabManager loads from Resources to seed chunks with actors and plants.
+		/// The prefabs TerrainPrefabManager loads from Resources to seed chunks with actors and plants
+		/// (the enemies and thistle bushes are registered by LevelEnemies, the food plants by LevelItems).
 		/// </summary>
 		static readonly string[] levelTerrainPrefabs =
 		{
-			"actors/hell_knight_seed", "actors/bones_seed", "actors/warden_seed", "actors/hell_bat_seed",
-			"actors/vile_shaman_seed", "actors/waspet_seed", "actors/spinefish_seed", "actors/silken_mother_seed",
-			"actors/bloat_seed", "static/ripe_cob_prefab", "static/squash_prefab", "static/wild_bulb_prefab",
-			"static/puffed_beans_prefab", "static/scorched_peppers_prefab", "static/peppy_acorn_prefab",
-			"static/blood_cap_prefab", "static/retch_cap_prefab", "static/briny_moss_prefab",
-			"static/gurgleweed_prefab", "static/wormgrass_prefab", "static/thistle_bush_prefab",
+			"actors/bones_seed", "actors/silken_mother_seed", "actors/bloat_seed", "static/retch_cap_prefab",
+			"static/wormgrass_prefab",
 		};
 
 		/// <summary>
@@ -39,21 +36,28 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The player template: FPSPlayer with its movement, health and inventory, the view camera with
-		/// mouse look, and the wand holding the first spell.
+		/// The player template: the body (FPSPlayer with its movement, health, inventory, terrain
+		/// collision and step whiskers) and beside it the view with mouse look, zoom and the wand with
+		/// its spells; the body turns to the view's yaw and the view follows the body.
 		/// </summary>
 		static GameObject LevelPlayer()
 		{
 			GameObject root = Make("Player");
-			root.layer = LayerMask.NameToLayer("Player");
-			root.AddComponent<Rigidbody>();
-			root.AddComponent<CapsuleCollider>();
-			FPSPlayer player = root.AddComponent<FPSPlayer>();
-			FPSMovement movement = root.AddComponent<FPSMovement>();
-			Damageable damageable = root.AddComponent<Damageable>();
+			GameObject body = Make("FPSPlayer", root.transform);
+			body.layer = LayerMask.NameToLayer("Player");
+			Rigidbody rigidbody = body.AddComponent<Rigidbody>();
+			body.AddComponent<CapsuleCollider>();
+			FPSPlayer player = body.AddComponent<FPSPlayer>();
+			FPSMovement movement = body.AddComponent<FPSMovement>();
+			Damageable damageable = body.AddComponent<Damageable>();
 			damageable.maxHitPoints = damageable.hitPoints = 100f;
-			root.AddComponent<PlayerInventory>();
-			movement.collisionGenerator = root.AddComponent<SmoothCollisionGenerator>();
+			// FPSPlayer.ApplyDamage takes the queued damage off itself
+			damageable.autoTakeDamage = false;
+			body.AddComponent<AITarget>().targetType = TargetType.PLAYER;
+			body.AddComponent<PlayerInventory>();
+			movement.collisionGenerator = body.AddComponent<SmoothCollisionGenerator>();
+			body.AddComponent<TerrainCollisionGenerator>().size = new Vector3(4f, 6f, 4f);
+			Make("Whiskers", body.transform).AddComponent<PlayerWhiskers>().playerBody = rigidbody;
 
 			GameObject view = Make("FPSCamera", root.transform);
 			view.transform.localPosition = new Vector3(0f, 0.65f, 0f);
@@ -62,24 +66,17 @@ namespace Host
 			player.playerCam = view.AddComponent<FPSPlayerCamera>();
 			player.playerCam.fpsMovement = movement;
 			player.playerCam.camTranslation = view.transform;
-			player.playerCam.target = root.transform;
+			player.playerCam.target = body.transform;
 
 			WandManager wand = Make("Wand", view.transform).AddComponent<WandManager>();
 			wand.player = player;
 			wand.wandAnimator = wand.gameObject.AddComponent<Animator>();
 			player.wandManager = wand;
-			WandEffects effects = new WandEffects { wandType = Wand.ENERGY, gemMaterial = new Material(), staffMaterial = new Material() };
-			effects.effectsRoot = Make("EnergyEffects", wand.transform);
-			effects.flare = Make("EnergyFlare", effects.effectsRoot.transform);
-			effects.light = effects.effectsRoot.AddComponent<Light>();
-			effects.mesh = Make("EnergyWand", wand.transform);
-			effects.mesh.AddComponent<MeshRenderer>();
-			wand.wandEffects = new[] { effects };
-			BaseSpell spell = Make("SparkShot", wand.transform).AddComponent<BaseSpell>();
-			spell.player = player;
-			spell.wandType = Wand.ENERGY;
-			spell.wandAnimator = wand.wandAnimator;
-			wand.spells = new[] { spell.gameObject };
+			LevelWand(wand);
+			PlayerZoom zoom = view.AddComponent<PlayerZoom>();
+			zoom.player = player;
+			zoom.wandManager = wand;
+			zoom.smoothMouse = player.mouseLook;
 
 			Engine.MakePrefab(root);
 			return root;

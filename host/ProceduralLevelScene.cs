@@ -17,7 +17,7 @@ namespace Host
 			Make("Settings").AddComponent<ArgonSettingsSeeder>();
 			GameObject singletons = Make("Singletons");
 			singletons.AddComponent<LocalPlayerRegistry>();
-			singletons.AddComponent<PlayerAudio>();
+			singletons.AddComponent<PlayerAudio>().bubbleClips = new[] { new AudioClip() };
 			singletons.AddComponent<ArgonDebugMode>();
 			singletons.AddComponent<ObjectPool>();
 
@@ -59,7 +59,9 @@ namespace Host
 			vines.vineMaterial = new Material();
 
 			TimeOfDay timeOfDay = LevelSky(cam, terrain);
-			Make("Music").AddComponent<MusicManager>().mainCamera = cam.transform;
+			MusicManager music = Make("Music").AddComponent<MusicManager>();
+			music.mainCamera = cam.transform;
+			LevelEnemies(singletons.GetComponent<ObjectPool>(), timeOfDay, cam.transform);
 
 			// the HUD canvas: ArgonMain and ArgonHUD on one object, the panels under it
 			GameObject canvas = LevelUI("Canvas", null);
@@ -85,6 +87,8 @@ namespace Host
 			main.craftingPanel.SetActive(false);
 			main.loadingPanel = LevelUI("LoadingPanel", canvas.transform);
 			LevelHUD(hud);
+			LevelItems(main, singletons.GetComponent<ObjectPool>());
+			LevelSpells(singletons.GetComponent<ObjectPool>(), main);
 
 			InteractionManager interaction = Make("InteractionManager").AddComponent<InteractionManager>();
 			interaction.interactablePanel = main.interactablePanel;
@@ -108,14 +112,6 @@ namespace Host
 			quests.logs = new[] { LevelText("Quest1", quests.transform, ""), LevelText("Quest2", quests.transform, ""), LevelText("Quest3", quests.transform, "") };
 			quests.nextQuestText = LevelText("NextQuest", main.gameplayOverlay.transform, "");
 			quests.questIcon = new Sprite();
-			quests.meditationSeeder = LevelTemplate("MeditationSeeder");
-			quests.summonCircleSeeder = LevelTemplate("SummonCircleSeeder");
-			quests.silkenWebSeeder = LevelTemplate("SilkenWebSeeder");
-			quests.horiksCrownSeeder = LevelTemplate("HoriksCrownSeeder");
-			quests.charredSwitchSeeder = LevelTemplate("CharredSwitchSeeder");
-			quests.putridBileSeeder = LevelTemplate("PutridBileSeeder");
-			quests.goldenShacklesSeeder = LevelTemplate("GoldenShacklesSeeder");
-			quests.gaspingBurrowsSummonCircleSeeder = LevelTemplate("GaspingBurrowsSummonCircleSeeder");
 
 			GameObject tutorial = LevelUI("Tutorial", canvas.transform);
 			TutorialManager tutorialManager = tutorial.AddComponent<TutorialManager>();
@@ -124,6 +120,7 @@ namespace Host
 			tutorial.SetActive(false);
 
 			LevelShip(cam, camToggle, main, tutorialManager, timeOfDay);
+			LevelQuests(quests, tutorialManager, timeOfDay, main, music);
 		}
 
 		/// <summary>
@@ -246,6 +243,7 @@ namespace Host
 			start.progress = LevelText("Progress", main.loadingPanel.transform, "Loading the island...").gameObject;
 			start.progressBar.bar = LevelUI("ProgressBar", start.progress.transform);
 			start.ready = LevelText("Ready", main.loadingPanel.transform, "The island is ready. Press confirm.").gameObject;
+			LevelPlayerScreens(main, ship, door, camToggle);
 		}
 
 		/// <summary>

@@ -57,7 +57,7 @@ public class BoltSpell : MonoBehaviour {
         int upgradeLevel = SaveLoad.instance.GetInt(SpellType.spellLevelKeys[2]);
         // Cap is two bolts at upgrade level 1 or below, and three above that; this is reread every
         // frame.
-        maxBolts = upgradeLevel <= 1 ? 1 : 3;
+        maxBolts = upgradeLevel <= 1 ? 2 : 3;
     }
 
     void LateUpdate() {

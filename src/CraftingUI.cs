@@ -563,8 +563,8 @@ public class CraftingUI : MonoBehaviour
         // view always closes.
         source.PlayOneShot(craftedItemClip, 1f);
         ReloadInventory();
-        SelectInventory();
         ExitCraftingConfirmation();
+        SelectInventory();
     }
 
     /**

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds a single Quest value.
+/// Holds a single Quest value and whether it is done.
 /// </summary>
 public class LoggedQuest 
 {
@@ -11,4 +11,5 @@ public class LoggedQuest
 	}
 
 	public Quest quest;
+	public bool done;
 }

@@ -406,7 +406,7 @@ public class PopperEgg : MonoBehaviour
 		deathEffect.SetActive(true);
 
 		yield return new WaitForSeconds( 2.5f );
-		GameObject.Destroy( this );
+		GameObject.Destroy( gameObject );
 	}
 
 	public void ResetPoolState()

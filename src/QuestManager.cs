@@ -268,8 +268,8 @@ public class QuestManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Matches the first logged entry with this value, so completing a quest that is logged more
-	/// than once always resolves to its oldest entry.
+	/// Matches the oldest logged entry with this value that is not done yet and marks it done, so
+	/// each logged quest completes once.
 	/// </summary>
 	public void CompleteQuest(Quest quest) 
 	{
@@ -277,20 +277,21 @@ public class QuestManager : MonoBehaviour
 		LoggedQuest foundQuest = null;
 		for (int i=0; i< loggedQuests.Count; ++i)
 		{
-			if (loggedQuests[i].quest == quest)
+			if (loggedQuests[i].quest == quest && !loggedQuests[i].done)
 			{
 				foundQuest = loggedQuests[i];
 				break;
 			}
 		}
 
-		// Completing a quest that was never added only logs and returns, so callers can fire
-		// completion early without side effects.
+		// Completing a quest that was never added, or is done, only logs and returns, so callers
+		// can fire completion early or again without side effects.
 		if (foundQuest == null)
 		{
 			Debug.Log("Completed Quest not found");
 			return;
 		}
+		foundQuest.done = true;
 
 		switch(foundQuest.quest)
 		{

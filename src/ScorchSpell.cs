@@ -8,6 +8,7 @@ public class ScorchSpell : MonoBehaviour {
 
 	[Header("Settings")]
 	float ammoPerSecond = 2f;
+	float ammoOwed;
 	public static float CHARGE_SPEED = 5f;
 
 	[Header("Beam Parts")]
@@ -129,11 +130,10 @@ public class ScorchSpell : MonoBehaviour {
 		}
 
 		if(infernoOn){
-			// Casting to int truncates a per-frame cost of 2 * deltaTime to zero at normal frame
-			// rates.
-			spell.ConsumeAmmo((int)(ammoPerSecond * Time.deltaTime));
-		} else {
-			spell.ConsumeAmmo((int)(ammoPerSecond * Time.deltaTime));
+			// Ammo is spent in whole units, so the per-frame cost is owed until it adds up to one.
+			ammoOwed += ammoPerSecond * Time.deltaTime;
+			spell.ConsumeAmmo((int)ammoOwed);
+			ammoOwed -= (int)ammoOwed;
 		}
 	}
 

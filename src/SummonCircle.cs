@@ -155,8 +155,8 @@ public class SummonCircle : MonoBehaviour {
 				SummonBloatBoss();
 				break;
 			case BiomeEnum.GASPING_BURROWS:
-				// Completes the stump quest again; SummonPrimeTormentBoss then completes its own
-				// summon quest.
+				// The stump quest is already done when the circle was found, so this finds nothing;
+				// SummonPrimeTormentBoss then completes its own summon quest.
 				QuestManager.instance.CompleteQuest(Quest.SCALE_THE_GREAT_STUMP);
 				SummonPrimeTormentBoss();
 				break;

@@ -108,13 +108,9 @@ public class AStarSearchGround
 	}
 
 
-	/// <summary>
-	/// Ignores z, so moves along z are never estimated and the search can wander along that axis;
-	/// e.g. (0,0,0) to (3,2,9) scores 5.
-	/// </summary>
 	public static int Heuristic(IntVec3 a, IntVec3 b)
 	{
-		return Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y);
+		return Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y) + Mathf.Abs(a.z - b.z);
 	}
 
 
@@ -257,8 +253,11 @@ public class AStarSearchGround
 			}
 		}
 			
-		// If the frontier empties without reaching the goal, current is the last node popped, not
-		// best_search.
+		// Without reaching the goal, the path leads to the closest node found.
+		if (current.position != goal)
+		{
+			current = best_search;
+		}
 		path.steps.Clear();
 		IntVec3 curr = current.position;
 		path.steps.Add(curr);

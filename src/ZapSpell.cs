@@ -6,7 +6,7 @@ public class ZapSpell : MonoBehaviour {
 	public BaseSpell spell;
 
 	float timeSinceShot;
-	float timePerShot = 1f;
+	float timePerShot = 3f;
 	float timeZapping;
 
 	float zapTime = 0.5f;

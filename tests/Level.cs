@@ -40,20 +40,4 @@ public abstract class LevelWorld : World
 			Engine.Frame();
 		}
 	}
-
-	/// <summary>
-	/// Loads a full-size level of the biome, confirms the ready prompt and the tutorial, and returns
-	/// the spawned player.
-	/// </summary>
-	protected FPSPlayer StartLevel(int biome)
-	{
-		LoadLevel(biome, 0);
-		LevelStartingOnShip start = (LevelStartingOnShip)Object.FindObjectOfType(typeof(LevelStartingOnShip));
-		RunUntil(() => start.ready.activeSelf);
-		Type("Return");
-		RunUntil(() => LocalPlayerRegistry.instance.player != null);
-		Type("wait 30");
-		Type("Return");
-		return LocalPlayerRegistry.instance.player;
-	}
 }

@@ -1,0 +1,163 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class QuestTest : LevelWorld
+{
+	/// <summary>
+	/// Starts a full-size level of the biome and confirms the ready prompt, then the tutorial once it
+	/// shows.
+	/// </summary>
+	FPSPlayer Start(int biome)
+	{
+		LoadLevel(biome, 0);
+		LevelStartingOnShip start = (LevelStartingOnShip)Object.FindObjectOfType(typeof(LevelStartingOnShip));
+		Type("wait 1");
+		RunUntil(() => start.ready.activeSelf);
+		Type("Return");
+		RunUntil(() => LocalPlayerRegistry.instance.player != null);
+		Type("wait 150");
+		Type("Return");
+		return LocalPlayerRegistry.instance.player;
+	}
+
+	static string[] Log()
+	{
+		return QuestManager.instance.logs.Select(t => t.text).ToArray();
+	}
+
+	/// <summary>
+	/// Moves the player to the object the quest placed under PREFABS and runs frames.
+	/// </summary>
+	void GoTo(FPSPlayer player, string placed, float up, int frames)
+	{
+		player.transform.position = GameObject.Find("/PREFABS/" + placed + "(Clone)").transform.position + Vector3.up * up;
+		Type("wait " + frames);
+	}
+
+	[Fact]
+	public void FloridPeaksQuestsCompleteInTurnAndTheLastUnlocksTheShipDoor()
+	{
+		FPSPlayer player = Start(2);
+		player.GetComponent<Damageable>().invincible = true;
+		Type("wait 400");
+		Assert.Equal(new[] { "Find the Silken Castle on this island.", "", "" }, Log());
+		ShipDoor.instance.TryLeaveLevel();
+		Assert.Contains("Cannot leave. You have unfinished business here.", Type("wait 30") + Type("look"));
+
+		// the castle's web and altar and its spirit token all see the player: the find quest completes once
+		GoTo(player, "SilkenCastle", 3f, 300);
+		Assert.Equal(new[] { "Get the Silken Web from the castle.", "Find the Silken Castle on this island.", "" }, Log());
+		SpiritTreeToken token = Object.FindObjectOfType(typeof(SpiritTreeToken)) as SpiritTreeToken;
+		token.tokenShield.GetComponent<Damageable>().AddDamage(50f, DamageType.ENERGY);
+		Type("wait 200");
+		Assert.Equal("Find the Silken Mother's Spirit Tree.", Log()[0]);
+
+		// standing on the circle past its sight check's 10 s repeat, then using it
+		GoTo(player, "SummonCircle", 1f, 700);
+		Assert.Equal(new[] { "Use the Silken Web on the Summon Circle.", "Find the Silken Mother's Spirit Tree.", "Get the Silken Web from the castle." }, Log());
+		Type("E");
+		Type("wait 100");
+		Assert.Equal("Destroy the Silken Mother!", Log()[0]);
+		Assert.NotNull(Object.FindObjectOfType(typeof(SilkenMotherAI)));
+
+		// the boss's death completes its quest as SilkenMotherAI does
+		QuestManager.instance.CompleteQuest(Quest.KILL_SILKEN_MOTHER);
+		Type("wait 100");
+		Assert.Equal("Meditate at top of Vita's tree.", Log()[0]);
+		GoTo(player, "Meditation", 1.5f, 50);
+		Type("E");
+		Type("wait 200");
+		string screen = Type("look");
+		Assert.Equal("Fuel ship and leave island.", Log()[0]);
+		Assert.Contains("Island Complete: Next Island Unlocked!", screen);
+		ShipDoor.instance.TryLeaveLevel();
+		Assert.Contains("Ship not powered. Add 1 Ship Fuel to furnace.", Type("wait 30") + Type("look"));
+	}
+
+	[Fact]
+	public void TutorialShowsOnceAndEachVisitShowsTheNextStory()
+	{
+		LoadLevel(1, 10);
+		Type("wait 1");
+		Assert.Contains("StoryText: \"(story 1.1: placeholder text)\"", Type("look"));
+		// as LevelStartingOnShip does once the player is aboard
+		TutorialManager tutorial = ((LevelStartingOnShip)Object.FindObjectOfType(typeof(LevelStartingOnShip))).tutorialManager;
+		tutorial.gameObject.SetActive(true);
+		tutorial.StartTutorial();
+		Type("wait 60");
+		Assert.Contains("TutorialPage1", Type("look"));
+		Assert.Equal(0f, Time.timeScale);
+		Type("Return");
+		Assert.DoesNotContain("TutorialPage1", Type("look"));
+		Assert.Equal(1, PlayerPrefs.GetInt("tutorial_played"));
+
+		LoadLevel(2, 10);
+		Type("wait 1");
+		Assert.Contains("StoryText: \"(story 1.2: placeholder text)\"", Type("look"));
+		tutorial = ((LevelStartingOnShip)Object.FindObjectOfType(typeof(LevelStartingOnShip))).tutorialManager;
+		tutorial.gameObject.SetActive(true);
+		tutorial.StartTutorial();
+		Type("wait 60");
+		Assert.DoesNotContain("TutorialPage1", Type("look"));
+	}
+
+	[Fact]
+	public void DayTurnsToNightWithItsLightsFogAndGhastsUnderDriftingCloudsAndWaterDimsTheView()
+	{
+		FPSPlayer player = Start(1);
+		TimeOfDay sky = (TimeOfDay)Object.FindObjectOfType(typeof(TimeOfDay));
+		Type("wait 100");
+		Assert.InRange(sky.timeOfDay, 0.002f, 0.01f);
+		// sunlight lit the columns from the top and spread dimmer into the air beside them
+		Assert.Contains(TerrainManager.instance.chunks_active.Values, c => c.voxelLighting.Any(l => l > 0 && l < 255));
+		Transform cloud = GameObject.Find("/Weather/Clouds").transform.GetChild(0);
+		Vector3 drift = cloud.position;
+		Type("wait 2");
+		Assert.NotEqual(drift, cloud.position);
+		Assert.Equal(Camera.main.transform.position.y + 30f, GameObject.Find("/Weather/Rain").transform.position.y, 1);
+
+		// the sky's time set as the dock cinematic sets it: midday, then a little before the ghasts' night
+		sky.timeOfDay = 0.25f;
+		Type("wait 2");
+		Assert.True(sky.sunLight.intensity > 1f && sky.moonLight.intensity < 0.1f);
+		Assert.Equal(sky.biomeSettings[1].horizonHighSun, RenderSettings.fogColor);
+		sky.timeOfDay = 0.69f;
+		Type("wait 600");
+		Assert.True(sky.sunLight.intensity < 0.1f && sky.moonLight.intensity > 0.3f);
+		Assert.Equal(sky.biomeSettings[1].horizonNight, RenderSettings.fogColor);
+		Assert.Contains("You feel a cold presence on the island.", Type("look"));
+		Assert.Contains(Object.FindObjectsOfType(typeof(GhastAI)), g => ((GhastAI)g).gameObject.activeInHierarchy);
+
+		player.GetComponent<Damageable>().invincible = true;
+		player.transform.position = new Vector3(player.transform.position.x, 2f, player.transform.position.z);
+		Type("wait 5");
+		Assert.True(((CameraUnderwater)Object.FindObjectOfType(typeof(CameraUnderwater))).underwater);
+		Assert.Equal(sky.underwaterAmbientColor, RenderSettings.ambientLight);
+		Assert.Equal(CameraClearFlags.SolidColor, Camera.main.clearFlags);
+	}
+
+	[Fact]
+	public void MusicOfTheBiomePlaysAtTheSettingsVolumesAndFightingBringsTheCombatTrack()
+	{
+		PlayerPrefs.SetInt("music_volume", 50);
+		PlayerPrefs.SetInt("master_volume", 80);
+		LoadLevel(4, 10);
+		Type("wait 2");
+		MusicManager music = MusicManager.instance;
+		AudioSource[] sources = music.GetComponents<AudioSource>();
+		AudioSource combat = sources.First(s => s.clip != null && s.clip.name == "04_golden_waste_combat");
+		AudioSource peace = sources.First(s => s.clip != null && s.clip.name == "04_golden_waste_peace");
+		Assert.Equal(0.2f, peace.volume, 3);
+		Assert.Equal(0f, combat.volume);
+		Assert.Equal(0.8f, AudioListener.volume, 3);
+
+		// enemies call PlayerIsInDanger each frame they attack
+		for (int i = 0; i < 500; i++)
+		{
+			music.PlayerIsInDanger();
+			Type("wait 1");
+		}
+		Assert.Equal(0.2f, combat.volume, 3);
+	}
+}
