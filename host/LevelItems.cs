@@ -132,7 +132,7 @@ namespace Host
 			ui.deselectedListColor = Color.grey;
 			ui.confirmClip = ui.cancelItemClip = ui.craftedItemClip = ui.eatItemClip = new AudioClip();
 
-			ui.tabsPanel = LevelUI("Tabs", panel.transform);
+			ui.tabsPanel = UI("Tabs", panel.transform);
 			string[] titles = { "Inventory", "Spell Book", "Gems" };
 			ui.tabTitles = new TextMeshProUGUI[3];
 			ui.tabPanels = new GameObject[3];
@@ -142,45 +142,45 @@ namespace Host
 				int tab = i;
 				ui.tabTitles[i] = LevelText(titles[i].Replace(" ", "") + "Tab", ui.tabsPanel.transform, titles[i]);
 				ui.tabTitles[i].gameObject.AddComponent<ArgonClickableButton>().onClick.AddListener(() => ui.SetTab(tab));
-				ui.tabPanels[i] = LevelUI(titles[i].Replace(" ", "") + "Panel", panel.transform);
+				ui.tabPanels[i] = UI(titles[i].Replace(" ", "") + "Panel", panel.transform);
 			}
 			// the spell book's part fills tab 1
 			ui.tabSelectables[1] = ui.tabPanels[1].AddComponent<ArgonSelectable>();
 
 			// the inventory tab
-			ui.craftingView = LevelUI("CraftingView", ui.tabPanels[0].transform);
-			GameObject inventory = LevelUI("Inventory", ui.craftingView.transform);
+			ui.craftingView = UI("CraftingView", ui.tabPanels[0].transform);
+			GameObject inventory = UI("Inventory", ui.craftingView.transform);
 			ui.inventoryCanvas = inventory.AddComponent<CanvasGroup>();
 			ui.inventorySelectable = inventory.AddComponent<ArgonSelectable>();
 			ui.inventorySelectable.onSelect.AddListener(gems.ShowCraftingUI);
 			manager.firstSelected = ui.inventorySelectable;
-			ui.inventoryGrid = LevelUI("Grid", inventory.transform);
+			ui.inventoryGrid = UI("Grid", inventory.transform);
 			ui.inventoryItem = ItemCell();
 			ui.itemLabel = LevelText("ItemLabel", ui.craftingView.transform, "");
 			ui.description = LevelText("Description", ui.craftingView.transform, "");
 
-			GameObject recipes = LevelUI("Recipes", ui.craftingView.transform);
+			GameObject recipes = UI("Recipes", ui.craftingView.transform);
 			ui.recipeCanvas = recipes.AddComponent<CanvasGroup>();
 			ui.recipeSelectable = recipes.AddComponent<ArgonSelectable>();
 			ui.recipeBG = recipes.AddComponent<Image>();
 			ui.recipeTitle = LevelText("RecipeTitle", recipes.transform, "Recipes");
-			ui.recipeList = LevelUI("RecipeList", recipes.transform).AddComponent<ArgonScrollList>();
+			ui.recipeList = UI("RecipeList", recipes.transform).AddComponent<ArgonScrollList>();
 			ui.recipeList.maskTransform = ui.recipeList.GetComponent<RectTransform>();
-			ui.recipeList.itemContainer = LevelUI("Items", ui.recipeList.transform).GetComponent<RectTransform>();
+			ui.recipeList.itemContainer = UI("Items", ui.recipeList.transform).GetComponent<RectTransform>();
 			ui.recipeList.itemPrefab = ItemRecipeRow();
 			ui.recipeList.selectedColor = ui.selectedListColor;
 			ui.recipeList.deselectedColor = Color.white;
 			ui.craftWarningText = LevelText("CraftWarning", recipes.transform, "");
-			ui.craftingButtons = LevelUI("CraftingButtons", recipes.transform);
+			ui.craftingButtons = UI("CraftingButtons", recipes.transform);
 
-			GameObject instructions = LevelUI("Instructions", ui.craftingView.transform);
+			GameObject instructions = UI("Instructions", ui.craftingView.transform);
 			ui.useText = ItemInstruction("UseInstruction", instructions.transform, "Use", "Use");
 			ui.useInstruction = ui.useText.gameObject;
 			ui.cancelText = ItemInstruction("CancelInstruction", instructions.transform, "Cancel", "Back to Game");
 			ui.cancelInstruction = ui.cancelText.gameObject;
 			ui.instructionsText = LevelText("InstructionsText", instructions.transform, "");
 
-			ui.confirmView = LevelUI("ConfirmView", ui.tabPanels[0].transform);
+			ui.confirmView = UI("ConfirmView", ui.tabPanels[0].transform);
 			ui.confirmRecipeText = LevelText("ConfirmRecipe", ui.confirmView.transform, "");
 			ui.confirmCostText = LevelText("ConfirmCost", ui.confirmView.transform, "");
 			ui.confirmCraftingSelectable = LevelText("ConfirmCraftButton", ui.confirmView.transform, "Craft").gameObject.AddComponent<ArgonSelectable>();
@@ -226,7 +226,7 @@ namespace Host
 			go.AddComponent<ArgonSelectable>();
 			cell.amountText = amount;
 			cell.icon = go.AddComponent<Image>();
-			cell.outline = LevelUI("Outline", go.transform);
+			cell.outline = UI("Outline", go.transform);
 			Engine.MakePrefab(go);
 			return go;
 		}
@@ -236,13 +236,13 @@ namespace Host
 		/// </summary>
 		static GameObject ItemRecipeRow()
 		{
-			GameObject go = LevelUI("Recipe", null);
+			GameObject go = UI("Recipe", null);
 			RecipeItem row = go.AddComponent<RecipeItem>();
 			row.bg = go.AddComponent<Image>();
 			row.bgSelectedColor = Color.white;
 			row.bgDeselectedColor = Color.grey;
-			row.yesOutline = LevelUI("CanCraft", go.transform);
-			row.noOutline = LevelUI("CannotCraft", go.transform);
+			row.yesOutline = UI("CanCraft", go.transform);
+			row.noOutline = UI("CannotCraft", go.transform);
 			row.inputALabelText = LevelText("InputA", go.transform, "");
 			row.inputAIcon = Make("Icon", row.inputALabelText.transform).AddComponent<Image>();
 			row.inputBLabelText = LevelText("InputB", go.transform, "");
@@ -258,7 +258,7 @@ namespace Host
 		/// </summary>
 		static ArgonInstructionText ItemInstruction(string name, Transform parent, string action, string label)
 		{
-			ArgonInstructionText instruction = LevelUI(name, parent).AddComponent<ArgonInstructionText>();
+			ArgonInstructionText instruction = UI(name, parent).AddComponent<ArgonInstructionText>();
 			instruction.actionName = action;
 			instruction.actionDesc = label;
 			instruction.descText = LevelText("Label", instruction.transform, "");
@@ -276,9 +276,9 @@ namespace Host
 			go.AddComponent<AnimatedNumerals>();
 			GemUIButton button = go.AddComponent<GemUIButton>();
 			button.gemType = type;
-			button.anim = LevelUI("Gem", go.transform).AddComponent<ProceduralAnim>();
+			button.anim = UI("Gem", go.transform).AddComponent<ProceduralAnim>();
 			button.anim.speed = 0f;
-			button.gemOptions = LevelUI("Options", go.transform).transform;
+			button.gemOptions = UI("Options", go.transform).transform;
 			ArgonSelectable selectable = go.AddComponent<ArgonSelectable>();
 			selectable.onSelect.AddListener(button.OnSelect);
 			selectable.onDeselect.AddListener(button.OnDeselect);

@@ -51,7 +51,7 @@ namespace Host
 			LevelCompleteScreen complete = done.gameObject.AddComponent<LevelCompleteScreen>();
 			complete.title = LevelText("Title", done, "Island Complete").gameObject;
 			complete.stats = LevelStatRows(done);
-			complete.upgrades = LevelUI("Upgrades", done);
+			complete.upgrades = UI("Upgrades", done);
 			complete.instructions = LevelText("Instructions", done, "Press confirm to continue").gameObject;
 			complete.camToggle = camToggle;
 			complete.levelDoneClip = complete.statPopupClip = complete.levelDoneLoop = new AudioClip();
@@ -85,7 +85,7 @@ namespace Host
 			GameObject[] rows = new GameObject[levelStats.Length];
 			for (int i = 0; i < rows.Length; i++)
 			{
-				LevelStat stat = LevelUI("Stat" + (i + 1), parent).AddComponent<LevelStat>();
+				LevelStat stat = UI("Stat" + (i + 1), parent).AddComponent<LevelStat>();
 				stat.statistic = levelStats[i].level;
 				stat.totalStatistic = levelStats[i].total;
 				stat.label = LevelText("Label", stat.transform, "");

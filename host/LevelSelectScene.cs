@@ -76,20 +76,6 @@ namespace Host
 			tabs.defaultSelectables = new[] { launch, confirm };
 			selection.firstSelected = launch;
 
-			// A UI object (with a RectTransform) under parent.
-			GameObject UI(string name, Transform parent)
-			{
-				GameObject go = Make(name, parent);
-				go.AddComponent<RectTransform>();
-				return go;
-			}
-
-			// A UI text under parent.
-			TextMeshProUGUI Text(string name, Transform parent)
-			{
-				return UI(name, parent).AddComponent<TextMeshProUGUI>();
-			}
-
 			// A selectable under parent that calls click when chosen.
 			ArgonSelectable Button(string name, Transform parent, UnityAction click)
 			{

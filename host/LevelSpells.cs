@@ -63,11 +63,11 @@ namespace Host
 			wheel.wheelUp = wheel.wheelDown = wheel.wheelSelectHave = wheel.wheelSelectHaveNot = new AudioClip();
 			wheel.defaultColor = Color.grey;
 			wheel.lockedColor = Color.black;
-			wheel.spinner = LevelUI("Spinner", wheel.transform).AddComponent<Image>();
+			wheel.spinner = UI("Spinner", wheel.transform).AddComponent<Image>();
 			wheel.spellSlots = SpellType.names.Select(name =>
 			{
-				Image slot = LevelUI(name.Replace(" ", "") + "Slot", wheel.transform).AddComponent<Image>();
-				LevelUI("Frame", slot.transform).AddComponent<Image>();
+				Image slot = UI(name.Replace(" ", "") + "Slot", wheel.transform).AddComponent<Image>();
+				UI("Frame", slot.transform).AddComponent<Image>();
 				return slot;
 			}).ToArray();
 			wheel.spellNameText = LevelText("SpellName", wheel.transform, "");
@@ -446,17 +446,17 @@ namespace Host
 			book.selectionManager = ui.selectionManager;
 			book.tabsPanel = ui.tabsPanel;
 			book.firstGemClip = book.secondGemClip = book.disabledClip = book.confirmClip = new AudioClip();
-			book.mainSpellPanel = LevelUI("MainSpellPanel", panel);
+			book.mainSpellPanel = UI("MainSpellPanel", panel);
 			Transform main = book.mainSpellPanel.transform;
 			ArgonSelectable[] buttons = new ArgonSelectable[SpellType.names.Length];
 			for (int i = 0; i < buttons.Length; i++)
 			{
-				AssignImbuedGemButton button = LevelUI(SpellType.names[i].Replace(" ", "") + "Button", main).AddComponent<AssignImbuedGemButton>();
+				AssignImbuedGemButton button = UI(SpellType.names[i].Replace(" ", "") + "Button", main).AddComponent<AssignImbuedGemButton>();
 				button.spellBook = book;
 				button.spell = new SpellType(i);
-				button.icon = LevelUI("Icon", button.transform).AddComponent<Image>();
-				button.frame = LevelUI("Frame", button.transform).AddComponent<Image>();
-				button.locked = LevelUI("Locked", button.transform).AddComponent<Image>();
+				button.icon = UI("Icon", button.transform).AddComponent<Image>();
+				button.frame = UI("Frame", button.transform).AddComponent<Image>();
+				button.locked = UI("Locked", button.transform).AddComponent<Image>();
 				button.spellNameText = LevelText("Name", button.transform, "");
 				button.spellLevelText = LevelText("Level", button.transform, "");
 				buttons[i] = button.gameObject.AddComponent<ArgonSelectable>();
@@ -481,7 +481,7 @@ namespace Host
 			book.vitalTwig = SpellWandIcon(Collectables.VITAL_TWIG, main);
 			book.charredSwitch = SpellWandIcon(Collectables.CHARRED_SWITCH, main);
 
-			book.confirmSpellAssignmentPanel = LevelUI("ConfirmSpellPanel", panel);
+			book.confirmSpellAssignmentPanel = UI("ConfirmSpellPanel", panel);
 			book.confirmSpellText = LevelText("ConfirmText", book.confirmSpellAssignmentPanel.transform, "");
 			book.confirmSpellSelectable = LevelText("ConfirmButton", book.confirmSpellAssignmentPanel.transform, "Assign").gameObject.AddComponent<ArgonSelectable>();
 			book.confirmSpellSelectable.onClick.AddListener(book.UpgradeSpell);
@@ -490,7 +490,7 @@ namespace Host
 
 		static WandIcon SpellWandIcon(Collectables wand, Transform parent)
 		{
-			return new WandIcon { wandType = wand, colorIcon = new Sprite(), greyIcon = new Sprite(), image = LevelUI(wand.ToString(), parent).AddComponent<Image>() };
+			return new WandIcon { wandType = wand, colorIcon = new Sprite(), greyIcon = new Sprite(), image = UI(wand.ToString(), parent).AddComponent<Image>() };
 		}
 	}
 }

@@ -64,28 +64,28 @@ namespace Host
 			LevelEnemies(singletons.GetComponent<ObjectPool>(), timeOfDay, cam.transform);
 
 			// the HUD canvas: ArgonMain and ArgonHUD on one object, the panels under it
-			GameObject canvas = LevelUI("Canvas", null);
+			GameObject canvas = UI("Canvas", null);
 			ArgonMain main = canvas.AddComponent<ArgonMain>();
 			ArgonHUD hud = canvas.AddComponent<ArgonHUD>();
 			main.input = input;
 			main.blur = blur;
-			main.black = LevelUI("Black", canvas.transform).AddComponent<CanvasGroup>();
-			main.toggleUI = LevelUI("ToggleUI", canvas.transform);
-			main.gameplayOverlay = LevelUI("GameplayOverlay", main.toggleUI.transform);
-			main.hudPanel = hud.hudPanel = LevelUI("HUDPanel", main.toggleUI.transform);
-			main.pausePanel = LevelUI("PausePanel", canvas.transform);
-			main.deathPanel = LevelUI("DeathPanel", canvas.transform);
+			main.black = UI("Black", canvas.transform).AddComponent<CanvasGroup>();
+			main.toggleUI = UI("ToggleUI", canvas.transform);
+			main.gameplayOverlay = UI("GameplayOverlay", main.toggleUI.transform);
+			main.hudPanel = hud.hudPanel = UI("HUDPanel", main.toggleUI.transform);
+			main.pausePanel = UI("PausePanel", canvas.transform);
+			main.deathPanel = UI("DeathPanel", canvas.transform);
 			main.deathScreen = main.deathPanel.AddComponent<DeathScreen>();
 			main.deathPanel.SetActive(false);
-			main.levelCompletePanel = LevelUI("LevelCompletePanel", canvas.transform);
+			main.levelCompletePanel = UI("LevelCompletePanel", canvas.transform);
 			main.levelCompletePanel.SetActive(false);
-			main.interactablePanel = LevelUI("InteractablePanel", canvas.transform);
-			main.spellPanel = LevelUI("SpellPanel", canvas.transform);
+			main.interactablePanel = UI("InteractablePanel", canvas.transform);
+			main.spellPanel = UI("SpellPanel", canvas.transform);
 			main.spellPanel.AddComponent<SpellSelector>();
 			main.spellPanel.SetActive(false);
-			main.craftingPanel = LevelUI("CraftingPanel", canvas.transform);
+			main.craftingPanel = UI("CraftingPanel", canvas.transform);
 			main.craftingPanel.SetActive(false);
-			main.loadingPanel = LevelUI("LoadingPanel", canvas.transform);
+			main.loadingPanel = UI("LoadingPanel", canvas.transform);
 			LevelHUD(hud);
 			LevelItems(main, singletons.GetComponent<ObjectPool>());
 			LevelSpells(singletons.GetComponent<ObjectPool>(), main);
@@ -93,30 +93,30 @@ namespace Host
 			InteractionManager interaction = Make("InteractionManager").AddComponent<InteractionManager>();
 			interaction.interactablePanel = main.interactablePanel;
 			interaction.text = LevelText("InteractionText", main.interactablePanel.transform, "");
-			interaction.collect = LevelUI("Collect", main.interactablePanel.transform);
-			interaction.collectOrUse = LevelUI("CollectOrUse", main.interactablePanel.transform);
-			interaction.use = LevelUI("Use", main.interactablePanel.transform);
+			interaction.collect = UI("Collect", main.interactablePanel.transform);
+			interaction.collectOrUse = UI("CollectOrUse", main.interactablePanel.transform);
+			interaction.use = UI("Use", main.interactablePanel.transform);
 
-			HUDNotifications notifications = LevelUI("Notifications", main.gameplayOverlay.transform).AddComponent<HUDNotifications>();
+			HUDNotifications notifications = UI("Notifications", main.gameplayOverlay.transform).AddComponent<HUDNotifications>();
 			notifications.slots = new HUDNotificationSlot[4];
 			for (int i = 0; i < notifications.slots.Length; i++)
 			{
-				HUDNotificationSlot slot = LevelUI("Notification" + (i + 1), notifications.transform).AddComponent<HUDNotificationSlot>();
+				HUDNotificationSlot slot = UI("Notification" + (i + 1), notifications.transform).AddComponent<HUDNotificationSlot>();
 				slot.text = slot.gameObject.AddComponent<TextMeshProUGUI>();
-				slot.icon = LevelUI("Icon", slot.transform).AddComponent<Image>();
+				slot.icon = UI("Icon", slot.transform).AddComponent<Image>();
 				slot.imageRect = slot.icon.rectTransform;
 				notifications.slots[i] = slot;
 			}
 
-			QuestManager quests = LevelUI("QuestLog", main.gameplayOverlay.transform).AddComponent<QuestManager>();
+			QuestManager quests = UI("QuestLog", main.gameplayOverlay.transform).AddComponent<QuestManager>();
 			quests.logs = new[] { LevelText("Quest1", quests.transform, ""), LevelText("Quest2", quests.transform, ""), LevelText("Quest3", quests.transform, "") };
 			quests.nextQuestText = LevelText("NextQuest", main.gameplayOverlay.transform, "");
 			quests.questIcon = new Sprite();
 
-			GameObject tutorial = LevelUI("Tutorial", canvas.transform);
+			GameObject tutorial = UI("Tutorial", canvas.transform);
 			TutorialManager tutorialManager = tutorial.AddComponent<TutorialManager>();
-			tutorialManager.panel = LevelUI("TutorialPanel", tutorial.transform);
-			tutorialManager.panels = new[] { LevelUI("TutorialPage1", tutorialManager.panel.transform) };
+			tutorialManager.panel = UI("TutorialPanel", tutorial.transform);
+			tutorialManager.panels = new[] { UI("TutorialPage1", tutorialManager.panel.transform) };
 			tutorial.SetActive(false);
 
 			LevelShip(cam, camToggle, main, tutorialManager, timeOfDay);
@@ -131,34 +131,34 @@ namespace Host
 		{
 			Transform panel = hud.hudPanel.transform;
 			hud.healthNumber = LevelText("Health", panel, "").gameObject.AddComponent<AnimatedNumerals>();
-			hud.heartIcon = LevelUI("HeartIcon", panel).GetComponent<RectTransform>();
-			hud.manaBar.bar = LevelUI("ManaBar", panel);
-			hud.manaMaxBar.bar = LevelUI("ManaMaxBar", panel);
-			hud.adamantBar.bar = LevelUI("AdamantBar", panel);
-			hud.flamestoneBar.bar = LevelUI("FlamestoneBar", panel);
+			hud.heartIcon = UI("HeartIcon", panel).GetComponent<RectTransform>();
+			hud.manaBar.bar = UI("ManaBar", panel);
+			hud.manaMaxBar.bar = UI("ManaMaxBar", panel);
+			hud.adamantBar.bar = UI("AdamantBar", panel);
+			hud.flamestoneBar.bar = UI("FlamestoneBar", panel);
 			hud.miniMapColors = new Texture2D(512, 1);
-			hud.miniMap = LevelUI("MiniMap", panel).AddComponent<Image>();
-			hud.playerIcon = LevelUI("PlayerIcon", hud.miniMap.transform).GetComponent<RectTransform>();
+			hud.miniMap = UI("MiniMap", panel).AddComponent<Image>();
+			hud.playerIcon = UI("PlayerIcon", hud.miniMap.transform).GetComponent<RectTransform>();
 			MiniMap miniMap = hud.miniMap.gameObject.AddComponent<MiniMap>();
 			miniMap.miniMap = hud.miniMap.rectTransform;
 			miniMap.playerIcon = hud.playerIcon;
-			hud.stomach = LevelUI("Stomach", panel).GetComponent<RectTransform>();
-			hud.stomachImage = LevelUI("StomachImage", hud.stomach).AddComponent<Image>();
-			hud.stomachTimer = LevelUI("StomachTimer", hud.stomach).AddComponent<Image>();
-			hud.backupStomachImage = LevelUI("BackupStomachImage", hud.stomach).AddComponent<Image>();
-			hud.currentSpellImage = LevelUI("CurrentSpell", panel).AddComponent<Image>();
-			hud.bubbles = LevelUI("Bubbles", panel);
+			hud.stomach = UI("Stomach", panel).GetComponent<RectTransform>();
+			hud.stomachImage = UI("StomachImage", hud.stomach).AddComponent<Image>();
+			hud.stomachTimer = UI("StomachTimer", hud.stomach).AddComponent<Image>();
+			hud.backupStomachImage = UI("BackupStomachImage", hud.stomach).AddComponent<Image>();
+			hud.currentSpellImage = UI("CurrentSpell", panel).AddComponent<Image>();
+			hud.bubbles = UI("Bubbles", panel);
 			hud.bubbleList = new GameObject[5];
 			for (int i = 0; i < hud.bubbleList.Length; i++)
 			{
-				hud.bubbleList[i] = LevelUI("Bubble" + (i + 1), hud.bubbles.transform);
+				hud.bubbleList[i] = UI("Bubble" + (i + 1), hud.bubbles.transform);
 			}
-			hud.painImage = LevelUI("Pain", panel).AddComponent<Image>();
+			hud.painImage = UI("Pain", panel).AddComponent<Image>();
 			hud.painFadeObj = hud.painImage.gameObject.AddComponent<CanvasGroup>();
-			hud.lowHealthFadeObj = LevelUI("LowHealth", panel).AddComponent<CanvasGroup>();
+			hud.lowHealthFadeObj = UI("LowHealth", panel).AddComponent<CanvasGroup>();
 			hud.lowHealthClip = new AudioClip();
-			hud.targetHealthBarBg = LevelUI("TargetHealthBarBg", panel);
-			hud.targetHealthBar = LevelUI("TargetHealthBar", hud.targetHealthBarBg.transform);
+			hud.targetHealthBarBg = UI("TargetHealthBarBg", panel);
+			hud.targetHealthBar = UI("TargetHealthBar", hud.targetHealthBarBg.transform);
 			LevelText("LevelStartMessage", panel, "").gameObject.AddComponent<LevelStartMessage>().levelStartClip = new AudioClip();
 		}
 
@@ -241,24 +241,14 @@ namespace Host
 			start.timeOfDay = timeOfDay;
 			start.loadingPanel = main.loadingPanel;
 			start.progress = LevelText("Progress", main.loadingPanel.transform, "Loading the island...").gameObject;
-			start.progressBar.bar = LevelUI("ProgressBar", start.progress.transform);
+			start.progressBar.bar = UI("ProgressBar", start.progress.transform);
 			start.ready = LevelText("Ready", main.loadingPanel.transform, "The island is ready. Press confirm.").gameObject;
 			LevelPlayerScreens(main, ship, door, camToggle);
 		}
 
-		/// <summary>
-		/// A UI object: its RectTransform makes `look` show it.
-		/// </summary>
-		static GameObject LevelUI(string name, Transform parent)
-		{
-			GameObject go = Make(name, parent);
-			go.AddComponent<RectTransform>();
-			return go;
-		}
-
 		static TextMeshProUGUI LevelText(string name, Transform parent, string text)
 		{
-			TextMeshProUGUI tmp = LevelUI(name, parent).AddComponent<TextMeshProUGUI>();
+			TextMeshProUGUI tmp = Text(name, parent);
 			tmp.text = text;
 			return tmp;
 		}

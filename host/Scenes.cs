@@ -37,5 +37,23 @@ namespace Host
 			}
 			return go;
 		}
+
+		/// <summary>
+		/// Creates a UI object (with a RectTransform, so `look` shows it) under parent.
+		/// </summary>
+		public static GameObject UI(string name, Transform parent)
+		{
+			GameObject go = Make(name, parent);
+			go.AddComponent<RectTransform>();
+			return go;
+		}
+
+		/// <summary>
+		/// Creates a UI text under parent.
+		/// </summary>
+		public static TMPro.TextMeshProUGUI Text(string name, Transform parent)
+		{
+			return UI(name, parent).AddComponent<TMPro.TextMeshProUGUI>();
+		}
 	}
 }

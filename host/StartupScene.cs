@@ -168,19 +168,6 @@ namespace Host
 			tabs.defaultSelectables = new[] { mainMenu.newButton, vitalTwig, loadSave, graphics.resolutionScrollbar.selectable,
 				options.masterVolumeScrollbar.selectable, controls.remapButton, howTo.panel.AddComponent<ArgonSelectable>() };
 
-			// A UI object (with a RectTransform) under parent.
-			GameObject UI(string name, Transform parent)
-			{
-				GameObject go = Make(name, parent);
-				go.AddComponent<RectTransform>();
-				return go;
-			}
-
-			TextMeshProUGUI Text(string name, Transform parent)
-			{
-				return UI(name, parent).AddComponent<TextMeshProUGUI>();
-			}
-
 			// A tab of the menu, hidden until shown.
 			Transform Panel(string name)
 			{
