@@ -41,7 +41,8 @@ namespace Host
 		{
 			Vector3 at = player.position;
 			float facing = player.eulerAngles.y;
-			float pitch = Camera.main != null ? Mathf.Asin(Camera.main.transform.forward.y) * Mathf.Rad2Deg : 0f;
+			Transform eye = Camera.main.transform;
+			float pitch = Mathf.Asin(eye.forward.y) * Mathf.Rad2Deg;
 			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "-- view: player at ({0:0}, {1:0}, {2:0}) facing {3:0} deg, looking {4:0} deg {5} --", at.x, at.y, at.z, facing, Mathf.Abs(pitch), pitch < 0f ? "down" : "up"));
 			TerrainManager terrain = TerrainManager.instance;
 			if (terrain != null)
@@ -57,7 +58,6 @@ namespace Host
 				output.WriteLine(ground.ToString());
 				Ores(terrain, at, facing, output);
 				TotalRayCastHit hit;
-				Transform eye = Camera.main.transform;
 				if (terrain.TotalRayCast(eye.position, eye.forward, sight, out hit, 1 << LayerMask.NameToLayer("NPCs") | 1 << LayerMask.NameToLayer("NPCGhosts") | 1 << LayerMask.NameToLayer("Ship")))
 				{
 					string what = hit.useVoxelRay ? (Vox.mat)hit.voxelHit.material + " block" : hit.physxHit.collider.name;
@@ -151,6 +151,14 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The state a state machine is in (none before its first state is added).
+		/// </summary>
+		public static State CurrentState(StateMachine machine)
+		{
+			return machine == null ? null : (State)typeof(StateMachine).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(machine);
+		}
+
+		/// <summary>
 		/// The state an enemy's state machine is in, as its animation would show it.
 		/// </summary>
 		static string State(GameObject go)
@@ -160,11 +168,10 @@ namespace Host
 			{
 				foreach (FieldInfo field in behaviour.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					StateMachine machine = field.FieldType == typeof(StateMachine) ? (StateMachine)field.GetValue(behaviour) : null;
-					object current = machine == null ? null : typeof(StateMachine).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(machine);
+					State current = field.FieldType == typeof(StateMachine) ? CurrentState((StateMachine)field.GetValue(behaviour)) : null;
 					if (current != null)
 					{
-						return ((State)current).label.ToString();
+						return current.label.ToString();
 					}
 				}
 			}

@@ -69,9 +69,7 @@ public class EnemyTest : LevelWorld
 	static StateLabel State(MonoBehaviour ai)
 	{
 		FieldInfo field = ai.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).First(f => f.FieldType == typeof(StateMachine));
-		object machine = field.GetValue(ai);
-		State current = (State)typeof(StateMachine).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(machine);
-		return current.label;
+		return Host.Look.CurrentState((StateMachine)field.GetValue(ai)).label;
 	}
 
 	void Block(int x, int y, int z, byte material)
