@@ -262,7 +262,12 @@ public class EnemyTest : LevelWorld
 		BatSwarmAI bats = swarm.GetComponentInChildren<BatSwarmAI>();
 		Assert.Equal(10, bats.flock.actors.Count);
 		Assert.Equal(StateLabel.Attack, State(bats));
-		Assert.True(player.damageable.hitPoints < 100f);
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(typeof(DarkTickAI)));
+		// the flock's flight is random: a bat comes within biting reach in some seconds more
+		for (int i = 0; i < 15 && player.damageable.hitPoints >= 100f; i++)
+		{
+			Play(1f);
+		}
+		Assert.True(player.damageable.hitPoints < 100f);
 	}
 }

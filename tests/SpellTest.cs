@@ -96,7 +96,8 @@ public class SpellTest : LevelWorld
 		player.transform.position = at + Vector3.up * 2f;
 		GameObject enemy = new GameObject("Enemy");
 		enemy.layer = LayerMask.NameToLayer("NPCs");
-		enemy.transform.position = at + new Vector3(0f, 0.5f, 8f);
+		// a voxel over the ground, so the aim at it clears a voxel risen on the way (seen in runs)
+		enemy.transform.position = at + new Vector3(0f, 1.25f, 8f);
 		enemy.AddComponent<BoxCollider>();
 		Damageable target = enemy.AddComponent<Damageable>();
 		enemy.AddComponent<AITarget>();
