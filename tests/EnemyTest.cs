@@ -32,6 +32,23 @@ public class EnemyTest : LevelWorld
 	}
 
 	/// <summary>
+	/// Plays half a second at a time until done holds after a step, for at most the given seconds;
+	/// returns whether it held.
+	/// </summary>
+	bool PlayUntil(Func<bool> done, float seconds)
+	{
+		for (float played = 0f; played < seconds; played += 0.5f)
+		{
+			Play(0.5f);
+			if (done())
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
 	/// The highest ground at the middle of an active chunk.
 	/// </summary>
 	Vector3 HighGround()
@@ -183,13 +200,7 @@ public class EnemyTest : LevelWorld
 		Assert.Equal(StateLabel.Attack, State(bat));
 
 		float hitPoints = player.damageable.hitPoints;
-		bool knightAttacked = false;
-		for (int i = 0; i < 20 && !knightAttacked; i++)
-		{
-			Play(0.5f);
-			knightAttacked = State(knight) == StateLabel.Attack;
-		}
-		Assert.True(knightAttacked);
+		Assert.True(PlayUntil(() => State(knight) == StateLabel.Attack, 10f));
 		// the knight came along its found path
 		Assert.True((knight.transform.position - knightStart).magnitude > 1f);
 		Assert.True(player.damageable.hitPoints < hitPoints);
@@ -264,10 +275,6 @@ public class EnemyTest : LevelWorld
 		Assert.Equal(StateLabel.Attack, State(bats));
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(typeof(DarkTickAI)));
 		// the flock's flight is random: a bat comes within biting reach in some seconds more
-		for (int i = 0; i < 15 && player.damageable.hitPoints >= 100f; i++)
-		{
-			Play(1f);
-		}
-		Assert.True(player.damageable.hitPoints < 100f);
+		Assert.True(PlayUntil(() => player.damageable.hitPoints < 100f, 15f));
 	}
 }
