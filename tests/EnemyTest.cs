@@ -201,8 +201,8 @@ public class EnemyTest : LevelWorld
 
 		float hitPoints = player.damageable.hitPoints;
 		Assert.True(PlayUntil(() => State(knight) == StateLabel.Attack, 10f));
-		// the knight came along its found path
-		Assert.True((knight.transform.position - knightStart).magnitude > 1f);
+		// the knight came along its found paths (it may attack before its first dodge is walked)
+		Assert.True(PlayUntil(() => (knight.transform.position - knightStart).magnitude > 1f, 10f));
 		Assert.True(player.damageable.hitPoints < hitPoints);
 	}
 
