@@ -195,12 +195,14 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The block a BlockAOE raises on the ground: half a second later it strikes what stands on it.
-		/// It faces up, so its impact breaks no ground.
+		/// The block a BlockAOE raises on the ground: half a second later it strikes what stands on it
+		/// (its impact reaches just over its top, so a player standing in the spell is struck by the few
+		/// blocks under it, not by every block of the spell). It faces up, so its impact breaks no ground.
 		/// </summary>
 		static GameObject LevelPummel()
 		{
-			GameObject block = LevelStrike("PummelBlock", PooledType.PUMMEL, new Damage(15f, DamageType.BLUDGEON));
+			GameObject block = LevelStrike("PummelBlock", PooledType.PUMMEL, new Damage(5f, DamageType.BLUDGEON));
+			block.GetComponentInChildren<AreaOfEffect>().radius = 0.5f;
 			block.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
 			BaseProjectile projectile = block.GetComponent<BaseProjectile>();
 			projectile.range = float.MaxValue;

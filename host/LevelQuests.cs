@@ -129,6 +129,8 @@ namespace Host
 			body.isKinematic = true;
 			body.useGravity = false;
 			token.tokenShield = Make("TokenShield", token.transform);
+			// on the layer the player's spells strike
+			token.tokenShield.layer = LayerMask.NameToLayer("NPCs");
 			token.tokenShield.AddComponent<SphereCollider>();
 			token.tokenShield.AddComponent<Damageable>().deathEvent.AddListener(token.ShatterToken);
 			Engine.MakePrefab(castle);

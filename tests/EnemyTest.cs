@@ -211,7 +211,7 @@ public class EnemyTest : LevelWorld
 	{
 		LoadLevel(BiomeEnum.GOLDEN_FOREST);
 		Vector3 ground = HighGround();
-		PlacePlayer(ground + Vector3.up);
+		FPSPlayer player = PlacePlayer(ground + Vector3.up);
 		GameObject root = Seed("actors/vile_shaman_seed", ground + new Vector3(12f, 6f, 0f));
 		VileShamanAI shaman = root.GetComponentInChildren<VileShamanAI>();
 		Play(1f);
@@ -220,6 +220,11 @@ public class EnemyTest : LevelWorld
 		AreaDamage.DamageSphere(shaman.transform.position, 1 << LayerMask.NameToLayer("NPCs"), new Damage(60f, DamageType.ENERGY), 1.5f, false);
 		Play(1f);
 		Assert.Equal(StateLabel.Die, State(shaman));
+		// its block spell where the player stands strikes it with the few blocks under it, not with all
+		float hitPoints = player.damageable.hitPoints;
+		shaman.blockSpell.Fire(player.transform.position);
+		Play(1f);
+		Assert.InRange(hitPoints - player.damageable.hitPoints, 1f, 99f);
 		Assert.False(shaman.GetComponent<AITarget>().targetActive);
 		Assert.Equal(1, ArgonMain.instance.enemiesKilled);
 		Assert.Contains(Engine.Objects(), o => o.activeSelf && o.GetComponent<CollectableItem>() != null && o.GetComponent<CollectableItem>().type == Collectables.SPIRIT_DUST);

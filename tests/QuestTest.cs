@@ -48,8 +48,10 @@ public class QuestTest : LevelWorld
 		// the castle's web and altar and its spirit token all see the player: the find quest completes once
 		GoTo(player, "SilkenCastle", 3f, 300);
 		Assert.Equal(new[] { "Get the Silken Web from the castle.", "Find the Silken Castle on this island.", "" }, Log());
+		// the wand's shots at the token's shield shatter it
 		SpiritTreeToken token = Object.FindObjectOfType(typeof(SpiritTreeToken)) as SpiritTreeToken;
-		token.tokenShield.GetComponent<Damageable>().AddDamage(50f, DamageType.ENERGY);
+		player.mouseLook.ForceFaceDirection(token.tokenShield.transform.position - Camera.main.transform.position);
+		Type("hold 30 X");
 		Type("wait 200");
 		Assert.Equal("Find the Silken Mother's Spirit Tree.", Log()[0]);
 
