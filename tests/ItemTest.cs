@@ -67,7 +67,9 @@ public class ItemTest : LevelWorld
 		FPSPlayer player = LocalPlayerRegistry.instance.player;
 		player.GetComponent<Rigidbody>().isKinematic = true;
 		player.transform.position = chest.transform.position + new Vector3(1.5f, 0.5f, 0f);
-		Type("wait 120");
+		// a far chest checks every 2 s, and its half-second grace after spawning counts only the
+		// frames it checks on, so a chest spawned late may take up to 225 frames to offer itself
+		Type("wait 250");
 		Assert.Contains("InteractionText: \"Open the chest\"", Type("look"));
 		Type("E");
 		Type("wait 60");
