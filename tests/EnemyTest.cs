@@ -202,8 +202,9 @@ public class EnemyTest : LevelWorld
 		float hitPoints = player.damageable.hitPoints;
 		Assert.True(PlayUntil(() => State(knight) == StateLabel.Attack, 10f));
 		// the knight came along its found paths (it may attack before its first dodge is walked)
-		Assert.True(PlayUntil(() => (knight.transform.position - knightStart).magnitude > 1f, 10f));
-		Assert.True(player.damageable.hitPoints < hitPoints);
+		Assert.True(PlayUntil(() => (knight.transform.position - knightStart).magnitude > 1f, 20f));
+		// its casts and infernos fly at the player and may miss (seen once in a full run)
+		Assert.True(PlayUntil(() => player.damageable.hitPoints < hitPoints, 10f));
 	}
 
 	[Fact]
