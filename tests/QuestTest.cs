@@ -58,10 +58,12 @@ public class QuestTest : LevelWorld
 		// standing on the circle past its sight check's 10 s repeat, then using it
 		GoTo(player, "SummonCircle", 1f, 700);
 		Assert.Equal(new[] { "Use the Silken Web on the Summon Circle.", "Find the Silken Mother's Spirit Tree.", "Get the Silken Web from the castle." }, Log());
-		// in a loaded full suite the first press sometimes lands before the circle takes use (seen once in
-		// three runs, cause not found): press again up to twice
+		// in loaded full suites the presses sometimes did not take (once even three in a row, in a CI
+		// run; cause not found, it did not show in 9 loaded runs of the test with the prompt printed):
+		// the player is set on the circle again before each of up to three presses
 		for (int i = 0; i < 3 && Log()[0] != "Destroy the Silken Mother!"; i++)
 		{
+			GoTo(player, "SummonCircle", 1f, 50);
 			Type("E");
 			Type("wait 100");
 		}
