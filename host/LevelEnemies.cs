@@ -162,7 +162,7 @@ namespace Host
 		/// </summary>
 		static GameObject LevelShot(string name, PooledType type, Damage damage)
 		{
-			GameObject shot = LevelStrike(name, type, damage);
+			GameObject shot = LevelStrike(name, type, damage, 1.5f);
 			LineProjectile line = shot.AddComponent<LineProjectile>();
 			line.baseProjectile = shot.GetComponent<BaseProjectile>();
 			line.spiralPath = false;
@@ -174,13 +174,13 @@ namespace Host
 		/// <summary>
 		/// A pooled projectile that returns to the pool a second after its impact.
 		/// </summary>
-		static GameObject LevelStrike(string name, PooledType type, Damage damage)
+		static GameObject LevelStrike(string name, PooledType type, Damage damage, float radius)
 		{
 			GameObject strike = Make(name);
 			BaseProjectile projectile = strike.AddComponent<BaseProjectile>();
 			projectile.pooledType = type;
 			projectile.timeAfterImpact = 1f;
-			LevelImpact(strike.transform, damage, 1.5f);
+			LevelImpact(strike.transform, damage, radius);
 			return strike;
 		}
 
@@ -201,8 +201,7 @@ namespace Host
 		/// </summary>
 		static GameObject LevelPummel()
 		{
-			GameObject block = LevelStrike("PummelBlock", PooledType.PUMMEL, new Damage(5f, DamageType.BLUDGEON));
-			block.GetComponentInChildren<AreaOfEffect>().radius = 0.5f;
+			GameObject block = LevelStrike("PummelBlock", PooledType.PUMMEL, new Damage(5f, DamageType.BLUDGEON), 0.5f);
 			block.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
 			BaseProjectile projectile = block.GetComponent<BaseProjectile>();
 			projectile.range = float.MaxValue;
