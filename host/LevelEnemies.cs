@@ -225,8 +225,9 @@ namespace Host
 		{
 			GameObject inferno = Make("EnemyInferno");
 			inferno.AddComponent<MeshRenderer>();
-			inferno.AddComponent<Damageable>();
 			InfernoAI ai = inferno.AddComponent<InfernoAI>();
+			// it expires through the Damageable's Kill, whose death event ends it
+			inferno.AddComponent<Damageable>().deathEvent.AddListener(ai.OnDie);
 			ai.vision = inferno.AddComponent<AIVision>();
 			ai.pooledType = PooledType.ENEMY_INFERNO;
 			ai.projectileType = PooledType.FIRE_SHOT;
@@ -329,7 +330,10 @@ namespace Host
 			ai.vision = body.GetComponent<AIVision>();
 			ai.headLight = LevelPart("HeadLight", body.transform);
 			ai.skinMesh = LevelPart("Mesh", body.transform).AddComponent<SkinnedMeshRenderer>();
+			// it dies 4 m from the player, stinging it with its blast as the swarm spell's wasps sting
 			ai.deathEffect = LevelPart("DeathEffect", body.transform, false);
+			LevelImpact(ai.deathEffect.transform, new Damage(10f, DamageType.BLUDGEON), 4f);
+			Blast(ai.deathEffect);
 			ai.aiAudio = body.GetComponent<AIAudio>();
 			return root;
 		}

@@ -295,6 +295,14 @@ namespace Host
 		{
 			GameObject blast = SpellPart("DeathEffect", parent);
 			SpellImpact(blast.transform, damage, 2.5f).falloff = false;
+			return Blast(blast);
+		}
+
+		/// <summary>
+		/// Makes a hidden object with an impact under it a blast that goes off as soon as it is shown.
+		/// </summary>
+		static GameObject Blast(GameObject blast)
+		{
 			BaseProjectile projectile = blast.AddComponent<BaseProjectile>();
 			projectile.pooled = false;
 			projectile.timeOutTime = 0f;

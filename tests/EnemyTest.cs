@@ -205,6 +205,12 @@ public class EnemyTest : LevelWorld
 		Assert.True(PlayUntil(() => (knight.transform.position - knightStart).magnitude > 1f, 20f));
 		// its casts and infernos fly at the player and may miss (seen once in a full run)
 		Assert.True(PlayUntil(() => player.damageable.hitPoints < hitPoints, 10f));
+
+		// an inferno it raises expires after 10 s and goes back to the pool (with the knight gone, no
+		// other is raised)
+		knight.GetComponent<HellKnightCallbacks>().InfernoAttack();
+		UnityEngine.Object.Destroy(knight.transform.parent.gameObject);
+		Assert.True(PlayUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(InfernoAI)).Length == 0, 16f));
 	}
 
 	[Fact]
@@ -268,6 +274,23 @@ public class EnemyTest : LevelWorld
 		LoadLevel(BiomeEnum.FLORID_PEAKS);
 		Vector3 ground = HighGround();
 		FPSPlayer player = PlacePlayer(ground + Vector3.up);
+		// a waspet from a nest flies at the player and blasts itself 4 m away, hurting it
+		GameObject waspetNest = Resources.Load<GameObject>("terrain_prefabs/actors/waspet_seed").GetComponent<FlyingSeeder>().prefab;
+		GameObject waspet = (GameObject)UnityEngine.Object.Instantiate(waspetNest.GetComponent<WaspetNestAI>().waspetPrefab, ground + new Vector3(-12f, 8f, 0f), Quaternion.identity);
+		WaspetAI ai = waspet.GetComponentInChildren<WaspetAI>();
+		float hitPoints = player.damageable.hitPoints;
+		Assert.True(PlayUntil(() =>
+		{
+			if (State(ai) == StateLabel.Die)
+			{
+				return true;
+			}
+			hitPoints = player.damageable.hitPoints;
+			return false;
+		}, 15f));
+		Play(0.1f);
+		Assert.InRange(hitPoints - player.damageable.hitPoints, 10f, 100f);
+
 		SummonCircle circle = QuestManager.instance.summonCircleSeeder.GetComponent<LandmarkSeeder>().objectToPlace.GetComponent<SummonCircle>();
 		SilkenMotherAI mother = circle.silkenMother.GetComponentInChildren<SilkenMotherAI>();
 		GameObject swarm = (GameObject)UnityEngine.Object.Instantiate(mother.swarm, ground + new Vector3(0f, 6f, 10f), Quaternion.identity);
