@@ -70,7 +70,7 @@ namespace Host
 				Damageable life = go.GetComponent<Damageable>();
 				InteractableItem item = go.GetComponent<InteractableItem>();
 				float distance = Vector3.Distance(go.transform.position, at);
-				if (!go.activeInHierarchy || life == null && item == null || distance > sight || go.transform.root == player.root)
+				if (!go.activeInHierarchy || distance > sight || go.transform.root == player.root || life == null && item == null && OwnState(go) == null)
 				{
 					continue;
 				}
@@ -164,7 +164,23 @@ namespace Host
 		static string State(GameObject go)
 		{
 			for (Transform t = go.transform; t != null; t = t.parent)
-			foreach (MonoBehaviour behaviour in t.GetComponents<MonoBehaviour>())
+			{
+				string state = OwnState(t.gameObject);
+				if (state != null)
+				{
+					return state;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The state of a state machine that the object's own components run (an enemy without hit
+		/// points, such as a ghast, shows by it).
+		/// </summary>
+		static string OwnState(GameObject go)
+		{
+			foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>())
 			{
 				foreach (FieldInfo field in behaviour.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
@@ -185,8 +201,10 @@ namespace Host
 				return;
 			}
 			StringBuilder line = new StringBuilder(new string(' ', depth * 2));
-			ArgonSelectionManager manager = ArgonSelectionManager.instance;
-			bool selected = manager != null && manager.current != null && manager.current.gameObject == t.gameObject;
+			// the current selection of an active manager (the pause menu and the crafting screen each have one)
+			ArgonSelectable selectable = t.GetComponent<ArgonSelectable>();
+			ArgonSelectionManager manager = selectable != null ? selectable.manager : null;
+			bool selected = manager != null && manager.enabled && manager.gameObject.activeInHierarchy && manager.current == selectable;
 			line.Append(selected ? "> " : "").Append(ChosenRow(t) ? "* " : "").Append(t.name);
 			ArgonToggleSelectableImage toggle = t.GetComponent<ArgonToggleSelectableImage>();
 			if (toggle != null)

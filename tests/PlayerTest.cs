@@ -92,6 +92,11 @@ public class PlayerTest : LevelWorld
 	{
 		Spawn();
 		Type("wait 10");
+		// the crafting screen, opened and closed first, has a selection of its own
+		Type("Tab");
+		Type("wait 30");
+		Type("Tab");
+		Type("wait 10");
 		Type("P");
 		float paused = Time.time;
 		Type("wait 20");

@@ -139,6 +139,12 @@ public class QuestTest : LevelWorld
 		Assert.Equal(sky.biomeSettings[1].horizonNight, RenderSettings.fogColor);
 		Assert.Contains("You feel a cold presence on the island.", Type("look"));
 		Assert.Contains(Object.FindObjectsOfType(typeof(GhastAI)), g => ((GhastAI)g).gameObject.activeInHierarchy);
+		// one set down near the player sees it, shows in the view and breathes fire under it
+		((GhastAI)Object.FindObjectOfType(typeof(GhastAI))).Deploy(player.transform.position + new Vector3(0f, 5f, 7f));
+		float hitPoints = player.damageable.hitPoints;
+		Type("wait 100");
+		Assert.Contains("/GhastBody [Aggro]", Type("look"));
+		Assert.True(player.damageable.hitPoints < hitPoints);
 
 		player.GetComponent<Damageable>().invincible = true;
 		player.transform.position = new Vector3(player.transform.position.x, 2f, player.transform.position.z);
