@@ -434,12 +434,10 @@ public class CraftingUI : MonoBehaviour
             (tabTitles[i].GetComponent<ArgonClickableButton>()).enabled = (i != currentTab);
             tabTitles[i].color = (i == currentTab) ? selectedListColor : Color.white;
         }
-        // Tab 0 is the inventory and needs its full selection setup, not only a selection change.
-        if (currentTab == 0)
-        {
-            SelectInventory();
-        }
-        else
+        // Each tab starts from the inventory's full selection setup, as the screen does on opening,
+        // so leaving the recipe list for another tab still lets cancel close the screen.
+        SelectInventory();
+        if (currentTab != 0)
         {
             selectionManager.SetCurrentSelection(tabSelectables[currentTab]);
         }

@@ -110,6 +110,18 @@ public class ItemTest : LevelWorld
 		Type("wait 10");
 		Assert.Equal(15, inventory.GetResourceAmount(Collectables.DIAMOND_SHARD));
 		Assert.Contains("> Recipes", Type("look"));
+		// left for another tab, the recipes no longer keep cancel from closing the screen
+		Type("Period");
+		Type("wait 12");
+		Type("Escape");
+		Type("wait 10");
+		Assert.DoesNotContain("CraftingPanel", Type("look"));
+		Type("Tab");
+		Type("wait 30");
+		Type("Comma");
+		Type("Return");
+		Type("wait 10");
+		Assert.Contains("> Recipes", Type("look"));
 		inventory.SetResourceAmount(Collectables.SPIRIT_DUST, 5);
 		Type("DownArrow");
 		Type("UpArrow");
