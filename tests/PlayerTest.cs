@@ -6,7 +6,9 @@ public class PlayerTest : LevelWorld
 {
 	/// <summary>
 	/// Launches a Florid Vale level as the globe does (saved, unbeaten), by a player who has seen
-	/// the tutorial; confirms the ready prompt and returns the player once the HUD is up.
+	/// the tutorial; confirms the ready prompt and returns the player once the HUD is up. Enemies
+	/// don't choose the player as a target: on some worlds a warden near the shore shot it (10 a
+	/// shot), changing the hit points that the tests check.
 	/// </summary>
 	FPSPlayer Spawn()
 	{
@@ -22,6 +24,7 @@ public class PlayerTest : LevelWorld
 		RunUntil(() => start.ready.activeSelf);
 		Type("Return");
 		RunUntil(() => !ArgonMain.instance.loading);
+		LocalPlayerRegistry.instance.player.GetComponent<AITarget>().targetActive = false;
 		return LocalPlayerRegistry.instance.player;
 	}
 

@@ -48,11 +48,15 @@ public class QuestTest : LevelWorld
 		// the castle's web and altar and its spirit token all see the player: the find quest completes once
 		GoTo(player, "SilkenCastle", 3f, 300);
 		Assert.Equal(new[] { "Get the Silken Web from the castle.", "Find the Silken Castle on this island.", "" }, Log());
-		// the wand's shots at the token's shield shatter it
+		// the wand's shots at the token's shield shatter it; a shot's impact falls off with distance
+		// (about 7 of the shield's 10) and auto-aim may turn shots to a guardian, so it fires until then
 		SpiritTreeToken token = Object.FindObjectOfType(typeof(SpiritTreeToken)) as SpiritTreeToken;
-		player.mouseLook.ForceFaceDirection(token.tokenShield.transform.position - Camera.main.transform.position);
-		Type("hold 30 X");
-		Type("wait 200");
+		for (int i = 0; i < 20 && Log()[0] != "Find the Silken Mother's Spirit Tree."; i++)
+		{
+			player.mouseLook.ForceFaceDirection(token.tokenShield.transform.position - Camera.main.transform.position);
+			Type("hold 30 X");
+			Type("wait 100");
+		}
 		Assert.Equal("Find the Silken Mother's Spirit Tree.", Log()[0]);
 
 		// standing on the circle past its sight check's 10 s repeat, then using it
