@@ -47,6 +47,9 @@ public class QuestTest : LevelWorld
 
 		// the castle's web and altar and its spirit token all see the player: the find quest completes once
 		GoTo(player, "SilkenCastle", 3f, 300);
+		// the castle model's floor is right under its key point
+		Vector3 castle = GameObject.Find("/PREFABS/SilkenCastle(Clone)").transform.position;
+		Assert.InRange(castle.y - TerrainManager.instance.GetHighestPointAtPoint(castle).y, 0f, 1.5f);
 		Assert.Equal(new[] { "Get the Silken Web from the castle.", "Find the Silken Castle on this island.", "" }, Log());
 		// the wand's shots at the token's shield shatter it; a shot's impact falls off with distance
 		// (about 7 of the shield's 10) and auto-aim may turn shots to a guardian, so it fires until then
