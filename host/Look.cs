@@ -85,7 +85,7 @@ namespace Host
 				}
 				if (life != null)
 				{
-					line.Append(string.Format(CultureInfo.InvariantCulture, " [hp {0:0}/{1:0}]", Mathf.Max(0f, life.hitPoints), life.maxHitPoints));
+					line.Append(string.Format(CultureInfo.InvariantCulture, " [hp {0:0}/{1:0}]", Mathf.CeilToInt(Mathf.Max(0f, life.hitPoints)), life.maxHitPoints));
 				}
 				string state = State(go);
 				if (state != null)
