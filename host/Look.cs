@@ -52,7 +52,7 @@ namespace Host
 				{
 					Vector3 point = at + Quaternion.Euler(0f, facing, 0f) * Vector3.forward * (5f * step);
 					bool inside = point.x >= 0f && point.z >= 0f && point.x < terrain.wsWorldExtents.x && point.z < terrain.wsWorldExtents.z;
-					float height = inside ? terrain.GetHighestPointAtPoint(point).y : 0f;
+					float height = inside ? terrain.GetHighestPointAtPoint(terrain.ClampPointToWorld(point)).y : 0f;
 					ground.Append(!inside || height < terrain.waterLevel ? " water" : string.Format(CultureInfo.InvariantCulture, " {0:+0;-0;0}", height - at.y));
 				}
 				output.WriteLine(ground.ToString());

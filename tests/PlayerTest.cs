@@ -64,6 +64,9 @@ public class PlayerTest : LevelWorld
 		Assert.True(movement.inWater);
 		Assert.False(movement.belowWater);
 
+		// the view from over the world's top, where a boosted jump from the stump's keep goes
+		player.transform.position = new Vector3(300f, TerrainManager.instance.wsWorldExtents.y + 10f, 300f);
+		Assert.Contains("ground ahead", Type("look"));
 		PlayerTeleporter.instance.TeleportPlayerToShip();
 		player.transform.position += new Vector3(0f, 25f, 0f);
 		Type("wait 120");
