@@ -64,7 +64,7 @@ public class PlayerTest : LevelWorld
 		Assert.True(movement.inWater);
 		Assert.False(movement.belowWater);
 
-		// the view from over the world's top, where a boosted jump from the stump's keep goes
+		// the view from over the world's top (192 m), which a boosted jump from the stump's keep (about 181 m) can pass
 		player.transform.position = new Vector3(300f, TerrainManager.instance.wsWorldExtents.y + 10f, 300f);
 		Assert.Contains("ground ahead", Type("look"));
 		PlayerTeleporter.instance.TeleportPlayerToShip();
