@@ -8,7 +8,9 @@ namespace Host
 	/// <summary>
 	/// The start: builds scene "startup", then runs frames. Each line on standard input names keys
 	/// (KeyCode names) pressed together for one frame; "hold N keys" holds them down for N frames;
-	/// "wait N" runs N frames; "look" prints the screen. At the end of input the pending frames run and the program quits.
+	/// "wait N" runs N frames; "look" prints the screen. "mouse X Y" among the keys moves the mouse to
+	/// that screen point (pixels from the bottom left), gliding over a hold's frames. At the end of
+	/// input the pending frames run and the program quits.
 	/// </summary>
 	public static class Program
 	{
@@ -54,6 +56,12 @@ namespace Host
 				return;
 			}
 			string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			int m = Array.IndexOf(words, "mouse");
+			Vector3 from = Input.mousePosition, to = from;
+			if (m >= 0 && m + 2 < words.Length)
+			{
+				to = new Vector3(float.Parse(words[m + 1]), float.Parse(words[m + 2]), 0f);
+			}
 			if (words[0] == "wait")
 			{
 				RunFrames(words.Length > 1 ? int.Parse(words[1]) : 1);
@@ -64,8 +72,10 @@ namespace Host
 			}
 			else if (words[0] == "hold" && words.Length > 2)
 			{
-				for (int i = int.Parse(words[1]); i > 0 && !Engine.quitRequested; i--)
+				int count = int.Parse(words[1]);
+				for (int i = 1; i <= count && !Engine.quitRequested; i++)
 				{
+					Input.mousePosition = Vector3.Lerp(from, to, (float)i / count);
 					Press(words, 2, output);
 					Frame();
 				}
@@ -73,6 +83,7 @@ namespace Host
 			}
 			else
 			{
+				Input.mousePosition = to;
 				Press(words, 0, output);
 				// the frame the keys are down, then the frame they are released in
 				RunFrames(2);
@@ -84,7 +95,11 @@ namespace Host
 			for (int i = first; i < words.Length; i++)
 			{
 				KeyCode key;
-				if (Enum.TryParse(words[i], true, out key))
+				if (words[i] == "mouse")
+				{
+					i += 2;
+				}
+				else if (Enum.TryParse(words[i], true, out key))
 				{
 					Input.PressKey(key);
 				}

@@ -54,6 +54,16 @@ public class SpellTest : LevelWorld
 		Assert.Equal(1, wand.currentSpellIndex);
 		Type("hold 10 Q J");
 		Assert.Equal(0, wand.currentSpellIndex);
+
+		// with every spell owned the keys' right points between Swarm and Block Shot; the mouse picks Swarm
+		foreach (string key in SpellType.spellLevelKeys)
+		{
+			SaveLoad.instance.SetInt(key, 1);
+		}
+		Type("hold 10 Q L");
+		Assert.Equal(5, wand.currentSpellIndex);
+		Type("hold 20 Q mouse 1400 450");
+		Assert.Equal(4, wand.currentSpellIndex);
 	}
 
 	[Fact]
