@@ -129,8 +129,9 @@ public class AIAudio : MonoBehaviour
 
 	public void StopAmbientLoop()
 	{
-		// Throws when PlayAmbientLoop never created the fader.
-		ambientFader.play = false;
+		// Does nothing when PlayAmbientLoop never created the fader.
+		if(ambientFader != null)
+			ambientFader.play = false;
 	}
 
 	AudioSource GetNextSource()
