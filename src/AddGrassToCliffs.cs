@@ -49,6 +49,7 @@ public class AddGrassToCliffs : IVoxelGenerator
                         // and overhangs do not.
                         if (aboveAirCount < 20)
                         {
+                            aboveAirCount = 0;
                             continue;
                         }
                         above.y = vec.y + 1;
