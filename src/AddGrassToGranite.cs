@@ -53,7 +53,7 @@ public class AddGrassToGranite : IVoxelGenerator {
 						columnHeight = 0;
 						continue; 
 					}
-					if(columnHeight < 20) continue; 
+					if(columnHeight < 20) { columnHeight = 0; continue; }
 					
 					above.y = pos.y + 1; 
 					switch ((Material)type) {
