@@ -51,7 +51,7 @@ public class AddGreyGrass : IVoxelGenerator {
 						columnHeight = 0;
 						continue; 
 					}
-					if(columnHeight < 20) continue; 
+					if(columnHeight < 20) { columnHeight = 0; continue; }
 					
 					above.y = pos.y + 1; 
 					switch ((Material)type) {
