@@ -17,8 +17,8 @@ public class ArgonCutscene : MonoBehaviour {
     void Start()
     {
         input = InputControl.instance;
-        // The movie's sound plays through a separately added source, so pausing the movie leaves
-        // it playing.
+        // The movie's sound plays through a separately added source, so it is paused and resumed
+        // alongside the movie.
         source = gameObject.AddComponent<AudioSource>();
         source.clip = movie.audioClip;
         image = GetComponent<UnityEngine.UI.RawImage>();
@@ -39,10 +39,12 @@ public class ArgonCutscene : MonoBehaviour {
         if(input.confirmPress && movie.isPlaying)
         {
             movie.Pause();
+            source.Pause();
         }
         else if (input.confirmPress && !movie.isPlaying )
         {
             movie.Play();
+            source.UnPause();
         }
 
         // Only time spent playing counts toward movieDuration, so a pause holds off the level

@@ -14,6 +14,8 @@ namespace UnityEngine
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         public void Play() { }
         public void Stop() { }
+        public void Pause() { }
+        public void UnPause() { }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
     }
 }
