@@ -53,9 +53,9 @@ public class ArgonLoadGame : MonoBehaviour {
             return;
         }
         // Saves whose last_opened is 0 or less are never picked; if every save is like that the
-        // index stays -1.
+        // first save is used.
         int mostRecentDate = 0;
-        int mostRecentDateIndex = -1;
+        int mostRecentDateIndex = 0;
         // One SaveGame is reused for every file, each load filling it again.
         SaveGame latestSave = new SaveGame();
 		for(int i = 0; i < files.Count; i++)
