@@ -40,6 +40,7 @@ public class ArgonScrollBar : MonoBehaviour {
 
     float timeSinceSelected;
     float timeSinceEnabled;
+    bool dragging;
 
     InputControl input;
 
@@ -88,12 +89,14 @@ public class ArgonScrollBar : MonoBehaviour {
 
         // easy controls for mouse dragging handle                        
         if (timeSinceEnabled > enabledDelay) {
-            // Any held left button moves the handle, wherever the cursor is, while this bar is
-            // selected.
-            if (input.mouseLeftButtonHold || input.mouseLeftButtonPress) {
+            // A held left button moves the handle while this bar is selected, if the press began
+            // over the bar.
+            Rect mouseMask = RectTransformToScreenSpace(background.rectTransform);
+            if (input.mouseLeftButtonPress) {
+                dragging = mouseMask.Contains(input.mousePosition);
+            }
+            if ((input.mouseLeftButtonHold || input.mouseLeftButtonPress) && dragging) {
                 float x = input.mousePosition.x;
-
-                Rect mouseMask = RectTransformToScreenSpace(background.rectTransform);
 
                 x -= mouseMask.xMin;
                 float relativeMouseX = x / mouseMask.width;

@@ -245,4 +245,14 @@ public class StartupTest : World
 		Keys("UpArrow", "Return");
 		Assert.True(Engine.quitRequested);
 	}
+
+	[Fact]
+	public void AClickOffTheChosenSliderLeavesItsValue()
+	{
+		Start();
+		Keys("DownArrow", "DownArrow", "Return", "DownArrow", "wait 20");
+		string shown = Keys("mouse 1900 60 Mouse0", "wait 5", "look");
+		Assert.Contains("> FieldOfViewSlider", shown);
+		Assert.Contains("FieldOfViewSlider: \"90\"", shown);
+	}
 }
