@@ -44,8 +44,8 @@ public class ArgonTabbedPanels: MonoBehaviour
     {
         prevMenu = 0;
         currentMenu = 0;
-        // panelStack is never cleared, so each enable pushes another 0 on top of whatever entries
-        // are left.
+        // panelStack is cleared, so each enable starts again from a single 0.
+        panelStack.Clear();
         panelStack.Push(currentMenu);
 
         for (int i = 0; i < panels.Length; ++i) {
@@ -92,9 +92,15 @@ public class ArgonTabbedPanels: MonoBehaviour
 
         panels[currentMenu].SetActive(true);
 
+        if ( backButton != null ) {
+            backButton.SetActive(currentMenu != 0);
+        }
+
         if ( defaultSelectables[currentMenu] != null ) {
             selectionManager.SetCurrentSelection(defaultSelectables[currentMenu]);
         }
+
+        panelSwitched.Invoke();
     }
 
     /// <summary>
