@@ -26,7 +26,10 @@ public class BeamSpell : MonoBehaviour{
 	void UpdateBeamFireState(){
         spell.isReady = CanFire();
 		
-		if(!spell.wandManager.IsWandReady() || !spell.isReady) return;
+		if(!spell.wandManager.IsWandReady() || !spell.isReady){
+            beamComponent.TurnOff();
+            return;
+        }
 		
         beamComponent.SetDirection(spell.barrelOrigin.transform.position, spell.aimTargetPos, spell.aimVector, spell.aimTargetNormal);
 		
