@@ -185,7 +185,7 @@ public abstract class Biome {
 			min.x = min.x < 0 ? 0 : min.x;
 			min.z = min.z < 0 ? 0 : min.z;
 			max.x = max.x >= mapSize.x ? mapSize.x - 1 : max.x;
-			max.z = max.z >= mapSize.z ? mapSize.x - 1 : max.z;
+			max.z = max.z >= mapSize.z ? mapSize.z - 1 : max.z;
 			// First pass only checks for overlap. Claiming happens in a second pass, so a rejected
 			// prop leaves no partial marks.
 			for (int x = min.x; x < max.x && canPlace; x++) {
@@ -279,7 +279,7 @@ public abstract class Biome {
 		IntVec2 pos = new IntVec2();
 		int i = 0;
 		for (pos.x = 0; pos.x < mapSize.x; pos.x++) {
-			for (pos.z = 0; pos.z < mapSize.x; pos.z++) {
+			for (pos.z = 0; pos.z < mapSize.z; pos.z++) {
 				dist = center.SqDistanceTo(pos);
 				dif = 1f - dist / maxDist;
 				billow = (float) fb.GetValue(pos.x, 0, pos.z);
