@@ -30,7 +30,7 @@ public class BlockShotSpell : MonoBehaviour{
     public InputControl input;
 	StateMachine stateMachine;
 	[HideInInspector]
-	public bool grabbingBlock = true;
+	public bool grabbingBlock = false;
 	
 	[HeaderAttribute("Settings")]
     public int ammoPerShot = 15;
