@@ -282,6 +282,18 @@ public class ControlsUI : MonoBehaviour
 			
 		}
 		
+		// Detected a joystick element. Replace or add the selected action map as a joystick map
+		else if(pollingInfo.controllerType == ControllerType.Joystick)
+		{
+			ControllerMap joystickMap = player.controllers.maps.GetFirstMapInCategory(ControllerType.Joystick, 0, userMapId);
+			ActionElementMap elementMap = joystickMap.GetFirstElementMapWithAction(action.id);
+			AxisRange range = pollingInfo.axisPole == Pole.Negative ? AxisRange.Negative : AxisRange.Positive;
+			if(elementMap == null)
+				joystickMap.ReplaceOrCreateElementMap(new ElementAssignment(ControllerType.Joystick, pollingInfo.elementType, pollingInfo.elementIdentifierId, range, KeyCode.None, ModifierKeyFlags.None, action.id, Pole.Positive, false));
+			else
+				joystickMap.ReplaceElementMap(elementMap.id, action.id, Pole.Positive, pollingInfo.elementIdentifierId, pollingInfo.elementType, range, false);
+		}
+		
 		// Saving before reloading keeps PlayerPrefs matching the list shown.
 		SavePlayerControllerMaps();
 		

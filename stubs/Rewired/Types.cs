@@ -36,6 +36,7 @@ namespace Rewired
 		public int elementIdentifierId;
 		public string elementIdentifierName;
 		public KeyCode keyboardKey;
+		public Pole axisPole;
 	}
 
 	/// <summary>A player's saved state: one entry per controller map.</summary>
