@@ -158,6 +158,11 @@ public class Damageable : MonoBehaviour
   {
     float taken = damagePoints;
     hitPoints -= taken;
+    if (hitPoints <= 0 && deathEvent != null && !died)
+    {
+      died = true;
+      deathEvent.Invoke();
+    }
     damageTaken.Clear();
     damagePoints = 0.0f;
     return taken;

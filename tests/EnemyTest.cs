@@ -264,6 +264,7 @@ public class EnemyTest : LevelWorld
 		}
 		Play(1f);
 		Assert.Equal(StateLabel.Die, State(boss));
+		Assert.All(boss.eyes, e => Assert.True(e.dead));
 		Play(10f);
 		Assert.Equal("end_cutscene", Engine.sceneName);
 	}
