@@ -67,6 +67,9 @@ public class DarkMotherSlide : State
     {
       // t must not be zero. A zero deltaTime would divide by zero and produce NaN or infinity.
       float t = Time.deltaTime * speed;
+      if (t == 0f) {
+        return pastPosition;
+      }
       float v = (targetPosition - pastTargetPosition) / t;
 
       float f = pastPosition - pastTargetPosition + v;
