@@ -323,6 +323,7 @@ public class FPSRigidBodyWalker : MonoBehaviour
         }
         else if ((!wall.rigidbody && grounded) || (airTime + 0.5f > Time.time))
         {
+            inputY = Mathf.Min(input.moveY, 0f);
             // With Time.deltaTime around 0.02, a factor of 128 pushes Lerp's t past 1, so the
             // smoothed value jumps to inputY without easing.
             InputYLerpSpeed = 128f;
@@ -674,7 +675,7 @@ public class FPSRigidBodyWalker : MonoBehaviour
             body.useGravity = true;
         }
 
-        fallSpeed = body.velocity.y > 0 ? 0 : Mathf.Abs(fallSpeed);
+        fallSpeed = body.velocity.y > 0 ? 0 : Mathf.Abs(body.velocity.y);
     }
 
     //ADDITIONAL METHOD FOR FALL DETECTION, CALLED AFTER PORTAL TRIGGER
