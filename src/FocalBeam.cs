@@ -99,6 +99,7 @@ public class FocalBeam : MonoBehaviour, IBeam
 		
 		//disable models, lights, and particles
 		impactObject.SetActive(false);
+		beam.enabled = false;
 		
 		//disable audio
 		beamAudio.Off();		
