@@ -103,6 +103,7 @@ public class HUDNotifications : MonoBehaviour {
 			}
 
 			HUDNotification msg = messages.Dequeue ();
+			timeSinceMsg = 0f;
 			slots [0].text.text = msg.message;
 			slots [0].icon.sprite = msg.icon;
 			slots [0].icon.enabled = msg.icon != null;

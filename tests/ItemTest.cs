@@ -176,4 +176,18 @@ public class ItemTest : LevelWorld
 		Assert.Equal(5, inventory.GetResourceAmount(Collectables.SPIRIT_DUST));
 		Assert.Equal(1, SaveLoad.instance.GetInt("imbued_diamond"));
 	}
+
+	[Fact]
+	public void NotificationsQueuedTogetherShowOneAtATime()
+	{
+		StartIsland();
+		for (int i = 1; i <= 5; i++)
+		{
+			HUDNotifications.instance.AddMessage("Message " + i, true);
+		}
+		Assert.DoesNotContain("\"Message 2\"", Type("wait 10") + Type("look"));
+		string screen = Type("wait 40") + Type("look");
+		Assert.Contains("\"Message 1\"", screen);
+		Assert.Contains("\"Message 2\"", screen);
+	}
 }
