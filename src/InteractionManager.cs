@@ -44,7 +44,7 @@ public class InteractionManager : MonoBehaviour
 			// each frame.
 			if (activeInteractables[i]==null || 
 			    !activeInteractables[i].isInRange || 
-			    !activeInteractables[i].enabled || 
+			    !activeInteractables[i].isActiveAndEnabled || 
 			    (activeInteractables[i].triggered && activeInteractables[i].interactOnce))
 			{
 				activeInteractables.RemoveAt(i);
