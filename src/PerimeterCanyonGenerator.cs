@@ -67,9 +67,9 @@ public class PerimeterCanyonGenerator : IVoxelGenerator
 
                 // determine dist from center of map and adjust voxel height
                 float distFromCtr = Mathf.Sqrt(ctr.SqDistanceTo(wCoords));
-                // Falls to zero at 500 blocks from the centre and goes negative beyond, so far
+                // Falls to zero at 500 blocks from the centre and stays at zero beyond, so far
                 // columns get little or no base height.
-                float tmp = 1.0f - distFromCtr / max_dist;
+                float tmp = Mathf.Max(0.0f, 1.0f - distFromCtr / max_dist);
                 // Squaring makes the falloff steep near the edge, e.g. a distance of 250 gives 0.5
                 // squared = 0.25, or 50 blocks of base height.
                 tmp *= tmp;
