@@ -37,9 +37,10 @@ public class PlayerZoom : MonoBehaviour
 		source = gameObject.AddComponent<AudioSource>();
 		source.loop = false;
 		source.spatialBlend = 0f;
-		// The inspector default is replaced by the saved field_of_view setting; an unset key gives
-		// 0.
-		defaultFOV = PlayerPrefs.GetInt("field_of_view");
+		// The inspector default is replaced by the saved field_of_view setting; an unset key keeps
+		// the inspector default.
+		if (PlayerPrefs.HasKey("field_of_view"))
+			defaultFOV = PlayerPrefs.GetInt("field_of_view");
 		mainCamera = Camera.main;
 	}
 
