@@ -449,7 +449,6 @@ public class QuestManager : MonoBehaviour
 				// Sinking Cliffs loops back to the generic Vita's tree quest rather than
 				// FIND_CLIFF_TREE.
 				instance.AddNewQuest(Quest.FIND_SPIRIT_TREE);
-				GameObject.Instantiate(meditationSeeder).SetActive(true);
 				break;
 
 

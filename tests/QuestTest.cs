@@ -184,4 +184,14 @@ public class QuestTest : LevelWorld
 		}
 		Assert.Equal(0.2f, combat.volume, 3);
 	}
+
+	[Fact]
+	public void TheGoldenShacklesFoundSeedOneSpiritTreeToMeditateAt()
+	{
+		Start(8);
+		QuestManager.instance.AddNewQuest(Quest.GET_GOLDEN_SHACKLES);
+		QuestManager.instance.CompleteQuest(Quest.GET_GOLDEN_SHACKLES);
+		GameObject place = QuestManager.instance.meditationSeeder.GetComponent<LandmarkSeeder>().objectToPlace;
+		Assert.Single(Object.FindObjectsOfType<LandmarkSeeder>(), s => s.objectToPlace == place);
+	}
 }
