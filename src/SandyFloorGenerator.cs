@@ -15,7 +15,7 @@ public class SandyFloorGenerator : IVoxelGenerator
         int maxChunkZ = biome.terrain.chunksAlongZ - 2;
         // Chunks within two of the terrain edge follow the world mask; inner chunks always get a
         // floor.
-        bool isBorder = chunkCoord.x < 2 || chunkCoord.x > maxChunkX || chunkCoord.z < 2 || chunkCoord.z > maxChunkZ;
+        bool isBorder = chunkCoord.x < 2 || chunkCoord.x >= maxChunkX || chunkCoord.z < 2 || chunkCoord.z >= maxChunkZ;
 
         VoxelContainer voxels = chunk.voxels;
         IntVec3 vec = new IntVec3();
