@@ -11,6 +11,7 @@ public class Ship : MonoBehaviour
 	public bool furnaceOn = false;
 	public ParticleSystem smoke;
 	public Material furnaceMaterial;
+	private Color furnaceLitColor;
 	public InteractableItem furnaceInteractable;
 	public Light shipLight;
 	public AudioClip fillFurnaceClip;
@@ -55,6 +56,7 @@ public class Ship : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		furnaceLitColor = furnaceMaterial.color;
 		
 		// The engine loop plays from the furnace object and reaches 45 units.
 		loopFader = SoundUtils.AddLoopFader(furnaceInteractable.gameObject, engineLoopClip, true, 2, 3);
@@ -96,6 +98,7 @@ public class Ship : MonoBehaviour
 		loopFader.play = true;
 		furnaceInteractable.enabled = false;
 		smoke.emissionRate = 10;
+		furnaceMaterial.color = furnaceLitColor;
 		shipLight.enabled = true;
 	}
 
