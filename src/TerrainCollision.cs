@@ -210,11 +210,11 @@ public class TerrainCollision
 			// udpate time
 			collider_gen.life_time -= Time.deltaTime;
 			
-			// The chunk search range spreads out by size * voxel_size, while the per-chunk box
-			// below uses size * 0.5 / voxel_size. The wider range covers every chunk the box can
+			// The chunk search range spreads out by size * 0.5 in world space, matching the per-chunk
+			// box below (size * 0.5 / voxel_size in voxels). This range covers every chunk the box can
 			// touch.
-			min_chunk_coord = WorldSpaceToChunkCoord(collider_gen.center - collider_gen.size * voxel_size);
-			max_chunk_coord = WorldSpaceToChunkCoord(collider_gen.center + collider_gen.size * voxel_size);
+			min_chunk_coord = WorldSpaceToChunkCoord(collider_gen.center - collider_gen.size * 0.5f);
+			max_chunk_coord = WorldSpaceToChunkCoord(collider_gen.center + collider_gen.size * 0.5f);
 			
 			for(int i = min_chunk_coord.x; i <= max_chunk_coord.x; ++i) {
 				for(int j = min_chunk_coord.y; j <= max_chunk_coord.y; ++j) {
@@ -375,6 +375,9 @@ public class TerrainCollisionGenerator : MonoBehaviour
 	private void OnDisable()
 	{
 		// If EnableCollision returned early, col_gen can be null here and terrain can be unset.
+		if(terrain == null || col_gen == null) {
+			return;
+		}
 		terrain.collision.ReleaseColliderGenerator(col_gen);
 		col_gen = null;
 	}
