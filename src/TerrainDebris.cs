@@ -131,8 +131,10 @@ public class TerrainDebris : MonoBehaviour
 
 		// Copies the material each call so the texture offset does not change other debris sharing
 		// it.
-		Material mtl = new Material(renderComp.material);
+		Material oldMtl = renderComp.material;
+		Material mtl = new Material(oldMtl);
 		mtl.SetTextureOffset("_MainTex", offset);
 		renderComp.material = mtl;
+		Destroy(oldMtl);
 	}
 }
