@@ -607,12 +607,12 @@ public class TerrainMesh
                             mesh_data.colors.Add(PackedVertColor.NegateNormal(mesh_data.colors[start_index - 1]));
 
                             int tri_count = mesh_data.triangles.Count;
-                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 1]);
-                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 2]);
-                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 3]);
-                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 4]);
-                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 5]);
-                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 6]);
+                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 1] + 4);
+                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 2] + 4);
+                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 3] + 4);
+                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 4] + 4);
+                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 5] + 4);
+                            mesh_data.triangles.Add(mesh_data.triangles[tri_count - 6] + 4);
 
                             // Every copied vertex repeats the first UV, so back faces show one
                             // flat texel and not the tiled texture.
