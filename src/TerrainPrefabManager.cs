@@ -209,8 +209,7 @@ public class TerrainPrefabManager : MonoBehaviour {
         tempExpiredSeeds = new List<TerrainPrefabSeed>(50);
         seedPool = new Stack<TerrainPrefabSeed>(1000);
 	
-        // The pool is filled here, but GetSeedFromPool always creates a new seed and never pops
-        // from it.
+        // The pool is filled here, and GetSeedFromPool pops from it before creating a new seed.
         for(int i = 0; i < 500; ++i)
             seedPool.Push(new TerrainPrefabSeed());
 
@@ -251,11 +250,11 @@ public class TerrainPrefabManager : MonoBehaviour {
 		}
 		
 		// Removal is deferred until after the loop so indexing into seeds stays valid while the
-		// loop runs. A seed recorded twice is pushed into the pool twice.
+		// loop runs. A seed recorded twice is pushed into the pool only once.
 		foreach(var expired in tempExpiredSeeds)
 		{
-			seeds.Remove(expired);
-			seedPool.Push(expired);
+			if(seeds.Remove(expired))
+				seedPool.Push(expired);
 		}
 	}
 	
@@ -655,6 +654,8 @@ public class TerrainPrefabManager : MonoBehaviour {
     }
     public TerrainPrefabSeed GetSeedFromPool()
     {
+        if (seedPool.Count > 0)
+            return seedPool.Pop();
         return new TerrainPrefabSeed();
     }
 }
