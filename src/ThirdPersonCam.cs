@@ -135,9 +135,8 @@ public class ThirdPersonCam : MonoBehaviour{
 
 		Vector3 look_dir = (desired.position - lookAt.position).normalized;
 		
-		// The wall check uses base_distance, not the current distance, so the close views are also
-		// tested over the full length.
-		terrain.TotalRayCast(lookAt.position, look_dir, base_distance, out ray_hit, collisionMask);
+		// The wall check runs only as far as the desired point, so walls beyond it are ignored.
+		terrain.TotalRayCast(lookAt.position, look_dir, Vector3.Distance(lookAt.position, desired.position), out ray_hit, collisionMask);
 		
 		if(ray_hit.touchedVoxel || ray_hit.touchedPhysx){
 			timeSinceClear = 0;
