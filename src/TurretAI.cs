@@ -62,7 +62,7 @@ public class TurretAI : MonoBehaviour {
         Quaternion q;
         if (this.currentTarget) {
             Vector3 target = currentTarget.transform.position;
-            Vector3 deltaPos = target - this.yawObj.transform.position;
+            Vector3 deltaPos = Quaternion.Inverse(this.transform.rotation) * (target - this.yawObj.transform.position);
             q = Quaternion.LookRotation(deltaPos, Vector3.up);
 
             // Zeroing x and z of the quaternion leaves only the yaw part. The result is not
@@ -97,8 +97,8 @@ public class TurretAI : MonoBehaviour {
             q = Quaternion.identity;
         }
 
-        // Pitch is stacked on the base rotation and the yaw object's world rotation.
-        Quaternion rotation = this.transform.rotation * this.yawObj.transform.rotation * q;
+        // Pitch is stacked on the yaw object's world rotation, which already includes the base rotation.
+        Quaternion rotation = this.yawObj.transform.rotation * q;
 
         this.pitchObj.transform.rotation = Quaternion.Slerp(this.pitchObj.transform.rotation, rotation, Time.deltaTime * 5.0f);
     }
