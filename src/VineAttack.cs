@@ -68,6 +68,22 @@ public class VineAttack : MonoBehaviour
 		StartCoroutine(DamagePlayer());
 	}
 
+	/// <summary>
+	/// Disabling stops the vine coroutines, so their counts and raised vines are cleared here.
+	/// </summary>
+	void OnDisable()
+	{
+		StopAllCoroutines();
+		activeVines = 0;
+		attackingVines = 0;
+		for(int i = 0; i < vines.Length; i++)
+		{
+			vines[i].attacking = false;
+			if(vines[i].prefabRoot != null)
+				vines[i].prefabRoot.SetActive(false);
+		}
+	}
+
 	void Update()
 	{
 		// This is set from an animation event. It is ignored while any vine from the last attack
