@@ -45,9 +45,9 @@ public class VolcanoFloorGenerator : IVoxelGenerator {
 				// noise alone.
 				noise_value = (noise_value + 2f) * 0.5f;
 
-				rel_dist = 1f - Mathf.Sqrt(centerXZPos.SqDistanceTo(new IntVec2(x,z))) * range;
-				// Squaring makes the slope gentler away from the centre, and also turns distances
-				// past 500 positive again.
+				rel_dist = Mathf.Max(0f, 1f - Mathf.Sqrt(centerXZPos.SqDistanceTo(new IntVec2(x,z))) * range);
+				// Squaring makes the slope gentler away from the centre; distances past 500
+				// stay at zero.
 				rel_dist = Mathf.Pow(rel_dist, 2);
 
 				column_height = (int) (rel_dist * noise_value * worldMask * max_height);
