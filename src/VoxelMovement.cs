@@ -56,6 +56,8 @@ public class VoxelMovement : MonoBehaviour {
         pathfinder = terrain.pathfinder;
 
         target = root.position;
+        // Halted until a path has been requested, since there is no path to follow yet.
+        halted = true;
         // A random phase staggers the frames that update, so agents do not all update on the same
         // frame.
         randFrame = Random.Range(1, 100);
