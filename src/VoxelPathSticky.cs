@@ -138,6 +138,8 @@ public class VoxelPathSticky : VoxelPathBase
 		// tangent is the direction the object points
 		// normal points away from the surface the step sits on
 
+		lock (steps)
+		{
 		int num_steps = steps.Count;
 
 		// Calculate fractional interpolation factor
@@ -172,6 +174,7 @@ public class VoxelPathSticky : VoxelPathBase
 		block = steps[index].pos;
 
 		return Vector3.Lerp(curr, next, frac);
+		}
 	}
 
 
@@ -183,9 +186,12 @@ public class VoxelPathSticky : VoxelPathBase
 
 	public override Vector3 GetPosition(int step)
 	{
+		lock (steps)
+		{
 		PathPointSticky ps = steps[step];
 		// Places the walker on the centre of the occupied face rather than at the voxel centre.
 		return ps.pos.AsVector3() * voxel_size + half_voxel + orientations[steps[step].orientation];
+		}
 	}
 }
 
@@ -483,15 +489,20 @@ public class AStarSearchSticky
 		}
 
 
-		path.steps.Clear();
+		if (current.location.pos != goal)
+		{
+			current = best_search;
+		}
+
+		List<PathPointSticky> new_steps = new List<PathPointSticky>();
 		PathPointSticky curr_pos = current.location;
-		path.steps.Add(curr_pos);
+		new_steps.Add(curr_pos);
 
 		// Retrace the path back to find how the path was reached
 		while(true)
 		{
 			curr_pos = cameFrom[curr_pos];
-			path.steps.Add(curr_pos);
+			new_steps.Add(curr_pos);
 
 			// Stops on the first node at the start position, whatever its orientation.
 			if(curr_pos.pos == start.pos)
@@ -500,9 +511,14 @@ public class AStarSearchSticky
 			}
 		}
 
-		path.steps.Reverse();
-		path.updatesInProgress -= 1;
-		path.num_steps = path.steps.Count;
+		new_steps.Reverse();
+		lock (path.steps)
+		{
+			path.steps.Clear();
+			path.steps.AddRange(new_steps);
+			path.updatesInProgress -= 1;
+			path.num_steps = path.steps.Count;
+		}
 	}
 }
 #endregion

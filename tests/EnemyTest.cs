@@ -240,6 +240,25 @@ public class EnemyTest : LevelWorld
 	}
 
 	[Fact]
+	public void AStickySearchToAGoalOutOfReachEndsOnTheFaceNearestIt()
+	{
+		LoadLevel(BiomeEnum.FLORID_VALE);
+		// a 2 x 2 island high in the sky, and a lone block 10 away along x
+		IntVec3 o = terrain.chunks_active.Values.First().wsOffset + new IntVec3(4, 230, 4);
+		for (int x = 0; x <= 1; x++)
+			for (int z = 0; z <= 1; z++)
+				Block(o.x + x, o.y, o.z + z, 1);
+		Block(o.x + 10, o.y, o.z, 1);
+		PathSettings crawl = new PathSettings { pathSurface = PathSettings.PathSurface.STICKY };
+		crawl.LoadCollision();
+		VoxelPathSticky sticky = new VoxelPathSticky(crawl);
+		terrain.pathfinder.QueuePathFromStartToEnd(sticky, o, 2, terrain.WorldVoxelToWorldSpace(o + new IntVec3(10, 1, 0)));
+		RunUntil(() => sticky.updatesInProgress == 0);
+		PathPointSticky last = sticky.steps.Last();
+		Assert.True(last.pos.x == o.x + 1 && last.orientation == 0, "ends on the island's face toward the block: " + last.pos + " " + last.orientation);
+	}
+
+	[Fact]
 	public void PrimeTormentSummonedAndKilledEndsTheGame()
 	{
 		LoadLevel(BiomeEnum.GASPING_BURROWS);
