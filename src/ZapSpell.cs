@@ -10,7 +10,7 @@ public class ZapSpell : MonoBehaviour {
 	float timeZapping;
 
 	float zapTime = 0.5f;
-	bool zapOn = true;
+	bool zapOn = false;
 	bool damaged;
 
 	float dmgRadius = 1.5f;

@@ -160,4 +160,34 @@ public class SpellTest : LevelWorld
 		Assert.Equal(mana, player.GetMana());
 		Assert.Equal(4, Object.FindObjectsOfType<BaseProjectile>().Count(p => p.name.StartsWith("SparkShot")));
 	}
+
+	[Fact]
+	public void SpellsChosenAndPutAwayUnfiredLeaveNoTrace()
+	{
+		FPSPlayer player = StartSmallLevel(save =>
+		{
+			foreach (string key in SpellType.spellLevelKeys)
+			{
+				save.SetInt(key, 1);
+			}
+			save.SetInt("adamant", 200);
+		});
+		// an enemy at the world's origin, where a hit point never set lies
+		GameObject enemy = new GameObject("Enemy");
+		enemy.layer = LayerMask.NameToLayer("NPCs");
+		enemy.AddComponent<BoxCollider>();
+		Damageable target = enemy.AddComponent<Damageable>();
+		enemy.AddComponent<AITarget>();
+		target.maxHitPoints = target.hitPoints = 1000f;
+		int debris = Object.FindObjectsOfType<TerrainDebris>().Length;
+
+		// Zap, then Block Shot, then Spark Shot again
+		foreach (int i in new[] { 1, 5, 0 })
+		{
+			player.wandManager.StartCoroutine(player.wandManager.SelectSpell(i));
+			Type("wait 150");
+		}
+		Assert.Equal(1000f, target.hitPoints);
+		Assert.Equal(debris, Object.FindObjectsOfType<TerrainDebris>().Length);
+	}
 }
