@@ -25,7 +25,7 @@ public class RollingSandFloorGenerator : IVoxelGenerator
         int zLimit = biome.terrain.chunksAlongZ - 2;
         // Only chunks within two of the map edge consult the mask; interior chunks treat it as 1
         // and always get floor.
-        bool maskPresent = (c.x < 2 || c.x > xLimit || c.z < 2 || c.z > zLimit);
+        bool maskPresent = (c.x < 2 || c.x >= xLimit || c.z < 2 || c.z >= zLimit);
         
         // create sandFloor in the middle of the map
         IntVec2 ctr = new IntVec2();
