@@ -178,6 +178,11 @@ public class AStarSearchFlying
 			}
 		}
 			
+		// Without reaching the goal, the path leads to the closest node found.
+		if (current.position != goal)
+		{
+			current = best_search;
+		}
 		path.steps.Clear();
 		IntVec3 curr = current.position;
 		path.steps.Add(curr);
