@@ -120,12 +120,12 @@ public class ScorchSpell : MonoBehaviour {
 		}
 
 		// Turn On Hose
-		if(!infernoOn && input.fireHold){
+		if(!infernoOn && input.fireHold && spell.isReady){
 			StartInferno();
 		}
 
 		// Turn Off Hose
-		if(infernoOn && !input.fireHold){
+		if(infernoOn && (!input.fireHold || !spell.isReady)){
 			StopInferno();
 		}
 
