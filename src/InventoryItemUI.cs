@@ -65,7 +65,7 @@ public class InventoryItemUI : MonoBehaviour {
             }
         }
 
-        bool press = input.usePress || input.confirmPress || input.mouseLeftButtonPress;
+        bool press = input.usePress || input.confirmPress || (input.mouseLeftButtonPress && RectTransformUtility.RectangleContainsScreenPoint(rectTransform, input.mousePosition));
         
         // Items that are not edible only open crafting when they have recipes; edible items are
         // consumed instead.
