@@ -138,11 +138,11 @@ public class ControlsUI : MonoBehaviour
 		if(pollingInfo.controllerType == ControllerType.Keyboard)
 		{
 			// Get the keyboard control map element of the action we're editting
-			ControllerMap mouseControllerMap = player.controllers.maps.GetFirstMapInCategory(ControllerType.Keyboard, 0, userMapId);
+			ControllerMap keyboardControllerMap = player.controllers.maps.GetFirstMapInCategory(ControllerType.Keyboard, 0, userMapId);
 			
 			// get all the button maps on the left and action item we're editting. Get the key button map the same as the axisRange we're editting
 			ActionElementMap keyMap = null;
-			ActionElementMap[] maps = mouseControllerMap.GetButtonMapsWithAction(action.id);
+			ActionElementMap[] maps = keyboardControllerMap.GetButtonMapsWithAction(action.id);
 			for(int i = 0; i < maps.Length; i++)
 			{
 				// Axis actions keep one key per pole, so only the map for the edited pole is
@@ -171,13 +171,13 @@ public class ControlsUI : MonoBehaviour
 					false);
 				
 				// Replace or create the element map
-				mouseControllerMap.ReplaceOrCreateElementMap(elementAssignment);
+				keyboardControllerMap.ReplaceOrCreateElementMap(elementAssignment);
 			}
 			// If we already have a key map, replace that instead
 			else
 			{
 				// Replace the element map assignment based on the ID of the ElementAssignment we found in the map
-				mouseControllerMap.ReplaceElementMap(
+				keyboardControllerMap.ReplaceElementMap(
 					keyMap.id, // Replace this element map with the same ID
 					action.id,	// Assign it to this action
 					keyMap.axisContribution,	// Replace the axis contribution
@@ -193,10 +193,10 @@ public class ControlsUI : MonoBehaviour
 		{
 			
 			// Get the controller map of the mouse in the User category
-			ControllerMap joystickControllerMap = player.controllers.maps.GetFirstMapInCategory(ControllerType.Mouse, 0, userMapId);
+			ControllerMap mouseControllerMap = player.controllers.maps.GetFirstMapInCategory(ControllerType.Mouse, 0, userMapId);
 			
 			// Delete mouse bindings if the user assignable property is set to true by the element you're polling is on
-			ActionElementMap[] buttonMapsOnInput = joystickControllerMap.GetButtonMaps();
+			ActionElementMap[] buttonMapsOnInput = mouseControllerMap.GetButtonMaps();
 			// Clears any user-assignable action already on the pressed mouse button, so one button
 			// never drives two of them; others stay.
 			for(int i = 0; i < buttonMapsOnInput.Length; i++)
@@ -227,14 +227,14 @@ public class ControlsUI : MonoBehaviour
 				// the element map could have the same Element ID on more than 1 map
 				
 				// Delete the button on the mouse map;
-				joystickControllerMap.DeleteElementMap(buttonMapsOnInput[i].id);
+				mouseControllerMap.DeleteElementMap(buttonMapsOnInput[i].id);
 			}
 			
 			
 			// get all the button maps on the left and action item we're editting. Get the key button map the same as the axisRange we're editting
 			ActionElementMap buttonMap = null;
 			// Binds only the positive pole; mouse polling runs only for non-axis actions.
-			ActionElementMap[] maps = joystickControllerMap.GetButtonMapsWithAction(action.id);
+			ActionElementMap[] maps = mouseControllerMap.GetButtonMapsWithAction(action.id);
 			for(int i = 0; i < maps.Length; i++)
 			{
 				if(maps[i].axisContribution != listItem.pole)
@@ -261,14 +261,14 @@ public class ControlsUI : MonoBehaviour
 					false);
 				
 				// Replace or create the element map with a new one that has newElementID as the ID
-				joystickControllerMap.ReplaceOrCreateElementMap(elementAssignment);
+				mouseControllerMap.ReplaceOrCreateElementMap(elementAssignment);
 			}
 			// If we already have a button map on the mouse
 			else
 			{
 				// Replace the button map assignment with the same element map ID
 				// Replace the button map id and element with the one polled
-				joystickControllerMap.ReplaceElementMap(
+				mouseControllerMap.ReplaceElementMap(
 					buttonMap.id,	// Replace this ID
 					action.id,	// Apply to this action
 					buttonMap.axisContribution,	// Replace the axis contribution
