@@ -42,7 +42,6 @@ public class Boulders : IVoxelGenerator {
 
 		int x, z, columnHeight;
 		float value;
-		float max_chroma = max_voxel;
 
 		for(int xx = 0; xx < container.width; xx++){
 			x = xx + wsPos.x;
@@ -57,7 +56,7 @@ public class Boulders : IVoxelGenerator {
 				value *= worldMask > 1f ? 1f: worldMask; 
 				// With value in [0,1], the column spans min_voxel up to min_voxel + max_voxel;
 				// e.g. value 0.5 and max 40 gives 20 voxels above the floor.
-				columnHeight = min_voxel + (int) (value * max_chroma);
+				columnHeight = min_voxel + (int) (value * max_voxel);
 				int distance = 0; 
 				for(int y = min_voxel; y < columnHeight; y++){
 					value = (float) noise.GetValue(x, y * 0.55f, z);

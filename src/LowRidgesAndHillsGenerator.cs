@@ -32,7 +32,6 @@ public class LowRidgesAndHillsGenerator : IVoxelGenerator {
 		
 		int x, z, y, columnHeight, mColumnHeight;
 		float value;
-		float max_chroma = max_voxel;
 		
 		IntVec3 wsColumnPos = new IntVec3();
 		
@@ -56,7 +55,7 @@ public class LowRidgesAndHillsGenerator : IVoxelGenerator {
 				value *= biome.GetWorldMask(wsColumnPos.x, wsColumnPos.z); 
 				// The mask is applied twice, once on value and once here, so it is effectively
 				// squared.
-				columnHeight = (int)(value * max_chroma * worldMask);
+				columnHeight = (int)(value * max_voxel * worldMask);
 				value = (float) base_noise.GetValue(wsColumnPos.z, 0, wsColumnPos.x);
 				// Shifting by 2 maps billow output from [-1,1] to [0.5,1.5].
 				value = (value + 2f) * 0.5f;

@@ -64,10 +64,9 @@ public class MottledSlagGenerator : IVoxelGenerator
                 // Computes 1 - (tmp1 - 1)^4, which rises fast then flattens, e.g. tmp1 0.5 gives 1
                 // - 0.0625 = 0.9375, so most of the mountain is near full height.
                 float tmp2 = Mathf.Pow(tmp1 - 1, 4) * -1 + 1;
-                float ttt = tmp2;
 
                 // At the centre tmp2 is 1 and the peak reaches 133 blocks.
-                int mheight = (int) (ttt * max_height);
+                int mheight = (int) (tmp2 * max_height);
                 float strataVal = (float)strataNoise.GetValue(abCoords.x, 0, abCoords.z);
                 strataVal = (strataVal + 1.0f) * 0.5f;
 

@@ -13,10 +13,8 @@ public static class TrajectoryCalculator {
 		float horizontalOffsetDistance = horzTarget.magnitude;
 		// Here the flight time is given directly; vertical speed is dy/t + g*t/2, so dy = 0, t =
 		// 1, g = 9.81 gives 4.905 up.
-		float muzzleDistance = timeToTarget;
-		
-		float velY = verticalOffsetDistance / muzzleDistance + 0.5f * Physics.gravity.magnitude * muzzleDistance;
-		float velH = horizontalOffsetDistance / muzzleDistance;
+		float velY = verticalOffsetDistance / timeToTarget + 0.5f * Physics.gravity.magnitude * timeToTarget;
+		float velH = horizontalOffsetDistance / timeToTarget;
 		
 		Vector3 velocity = horzTarget.normalized;
 		velocity *= velH;
@@ -34,12 +32,12 @@ public static class TrajectoryCalculator {
 		float horizontalOffsetDistance = horzTarget.magnitude;
 		// Flight time comes from horizontal distance over speed; a target straight above gives
 		// zero time and divides by zero.
-		float muzzleDistance = horizontalOffsetDistance / speed;
+		float flightTime = horizontalOffsetDistance / speed;
 
 		// Gravity is passed as a positive magnitude, matching the other overload's use of
 		// Physics.gravity.magnitude.
-		float velY = verticalOffsetDistance / muzzleDistance + 0.5f * gravity * muzzleDistance;
-		float velH = horizontalOffsetDistance / muzzleDistance;
+		float velY = verticalOffsetDistance / flightTime + 0.5f * gravity * flightTime;
+		float velH = horizontalOffsetDistance / flightTime;
 		
 		Vector3 velocity = horzTarget.normalized;
 		velocity *= velH;
