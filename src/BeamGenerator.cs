@@ -443,7 +443,7 @@ public class BeamGenerator : MonoBehaviour {
 
 			Quaternion spinZ = Quaternion.AngleAxis (per * 360.0f, Vector3.forward);
 			Vector3 vCoord = spinZ * Vector3.up;
-			offsets [s] = vCoord * (float)radius;
+			offsets [s] = vCoord * radius;
 		}
 
 		//update vertices

@@ -64,7 +64,7 @@ public class Boulders : IVoxelGenerator {
 					// from the floor instead of starting as flat slabs.
 					value *= distance > FLOOR_FALLOFF ? 1f : distance / FLOOR_FALLOFF; 
 					if(value > 0.4f){
-						int actualYPos = (int)(y + wsPos.y);
+						int actualYPos = y + wsPos.y;
 						float volumeVal = (float) volumeNoise.GetValue(x, actualYPos * 2, z); 
 						volumeVal = (volumeVal + 1f) * 0.5f;
 						// Splits the solid voxels about evenly between material 4 and holey stone,

@@ -26,7 +26,7 @@ public class CarveOutCavesGenerator : IVoxelGenerator {
 		for(int i = 0; i < chunk.voxelStructureOrigins.Count; i++) {
 			// Next(2, 10) yields 2 to 9, so the cap of 24 never takes effect.
 			int which = randomizer.Next(2, 10); 
-			which = (int) Mathf.Min(24, which); 
+			which = Mathf.Min(24, which); 
 			
 			VoxelStamp vs = biome.caveStamps[which]; 
 			for(int voxel = 0; voxel < vs.voxels.Length; voxel++) {

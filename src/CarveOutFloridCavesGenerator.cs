@@ -20,7 +20,7 @@ public class CarveOutFloridCavesGenerator : IVoxelGenerator {
 		
 		for(int i = 0; i < chunk.voxelStructureOrigins.Count; i++) {
 			int which = randomizer.Next(2, 10); 
-			which = (int) Mathf.Min(24, which); 
+			which = Mathf.Min(24, which); 
 			
 			VoxelStamp vs = biome.caveStamps[which]; 
 			for(int voxel = 0; voxel < vs.voxels.Length; voxel++) {

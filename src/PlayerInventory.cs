@@ -43,10 +43,10 @@ public class PlayerResource
 	void LoadIcon(string fileName)
 	{
 		string path = "inventory_icons/" + fileName;
-		icon = Resources.Load<Sprite>(path) as Sprite;
+		icon = Resources.Load<Sprite>(path);
 		
 		string greyPath = "inventory_icons/grey/" + fileName;
-		greyIcon = Resources.Load<Sprite>(greyPath) as Sprite;
+		greyIcon = Resources.Load<Sprite>(greyPath);
 		
 		// The missing-icon errors only log when this flag is switched to true by hand.
 		bool quickTest = false;

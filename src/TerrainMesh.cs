@@ -527,7 +527,7 @@ public class TerrainMesh
                         // This maps the 16-wide tile index onto a 17-wide corner grid: u1 is the
                         // top-left corner, u2 the one below, and so on. For example tile 18 gives
                         // u1=19 and u2=36. Corner indexes above 255 wrap in the byte cast.
-                        int u1 = uv_index + (int)(uv_index/16);
+                        int u1 = uv_index + uv_index/16;
                         int u2 = u1 + 17;
                         int u3 = u2 + 1;
                         int u4 = u1 + 1;

@@ -296,7 +296,7 @@ public class TerrainModifier
 					if (voxelDestroyed.spawnDebris)
 					{
 						GameObject debris = ObjectPool.instance.GetObjectFromPool(PooledType.TERRAIN_DEBRIS, center, true);
-						debris.GetComponent<TerrainDebris>().SetMaterialAndImpulse((byte)material, impulse);
+						debris.GetComponent<TerrainDebris>().SetMaterialAndImpulse(material, impulse);
 					}
 					break;
 			}

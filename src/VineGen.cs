@@ -373,7 +373,7 @@ public class VineGenerator : MonoBehaviour
         for(int ii = 0; ii < this.vine.steps.Count; ++ii)
         {
             // The first segment is treated as coming from NEG_Y (0).
-            VineDirection prev = (VineDirection)(ii == 0 ? 0 : this.vine.steps[ii-1]);
+            VineDirection prev = ii == 0 ? VineDirection.NEG_Y : this.vine.steps[ii-1];
             VineDirection dir = this.vine.steps[ii];
 
             segment += this.voxelOffsets[(int)dir];
