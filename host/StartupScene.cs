@@ -37,6 +37,7 @@ namespace Host
 			tabs.enabled = false;
 			tabs.selectionManager = selection;
 			startup.tabManager = tabs;
+			tabs.panelSwitched.AddListener(startup.PanelSwitchedCallback);
 			UnityAction back = tabs.GoBack;
 			// On an object that is always active: the saves are listed (and the wands readied) at the first
 			// frame, before the main menu asks whether there is a save to continue.
