@@ -39,6 +39,21 @@ public class SpellTest : LevelWorld
 		return n;
 	}
 
+	/// <summary>
+	/// A 1000 hit point enemy, a one-metre box on the NPCs layer, at the given point.
+	/// </summary>
+	static Damageable Enemy(Vector3 at)
+	{
+		GameObject enemy = new GameObject("Enemy");
+		enemy.layer = LayerMask.NameToLayer("NPCs");
+		enemy.transform.position = at;
+		enemy.AddComponent<BoxCollider>();
+		Damageable target = enemy.AddComponent<Damageable>();
+		enemy.AddComponent<AITarget>();
+		target.maxHitPoints = target.hitPoints = 1000f;
+		return target;
+	}
+
 	[Fact]
 	public void HoldingChooseSpellPicksAnOwnedSpellOnTheWheel()
 	{
@@ -104,14 +119,8 @@ public class SpellTest : LevelWorld
 		ledge.transform.position = at + Vector3.up * 0.5f;
 		ledge.AddComponent<BoxCollider>().size = new Vector3(3f, 1f, 3f);
 		player.transform.position = at + Vector3.up * 2f;
-		GameObject enemy = new GameObject("Enemy");
-		enemy.layer = LayerMask.NameToLayer("NPCs");
 		// a voxel over the ground, so the aim at it clears a voxel risen on the way (seen in runs)
-		enemy.transform.position = at + new Vector3(0f, 1.25f, 8f);
-		enemy.AddComponent<BoxCollider>();
-		Damageable target = enemy.AddComponent<Damageable>();
-		enemy.AddComponent<AITarget>();
-		target.maxHitPoints = target.hitPoints = 1000f;
+		Damageable target = Enemy(at + new Vector3(0f, 1.25f, 8f));
 		Type("wait 30");
 		player.mouseLook.ForceFaceDirection(new Vector3(0f, -0.5f, 1f));
 		int ground = Solid(at + new Vector3(0f, 0f, 5.5f), 4);
@@ -173,12 +182,7 @@ public class SpellTest : LevelWorld
 			save.SetInt("adamant", 200);
 		});
 		// an enemy at the world's origin, where a hit point never set lies
-		GameObject enemy = new GameObject("Enemy");
-		enemy.layer = LayerMask.NameToLayer("NPCs");
-		enemy.AddComponent<BoxCollider>();
-		Damageable target = enemy.AddComponent<Damageable>();
-		enemy.AddComponent<AITarget>();
-		target.maxHitPoints = target.hitPoints = 1000f;
+		Damageable target = Enemy(Vector3.zero);
 		int debris = Object.FindObjectsOfType<TerrainDebris>().Length;
 
 		// Zap, then Block Shot, then Spark Shot again
