@@ -172,11 +172,11 @@ public class ArgonLoadGame : MonoBehaviour {
 
         DirectoryInfo dir = new DirectoryInfo(Application.persistentDataPath);
         //dir.GetFiles() returns cached values on recall...
-        FileInfo[] saveGameFiles = dir.GetFiles();
+        FileInfo[] saveGameFiles = dir.GetFiles("*.save");
 
         SaveGame save = new SaveGame();
-        // Files below the current version, or with no version, are deleted from disk, not just
-        // hidden.
+        // Only .save files are read; those below the current version, or with no version, are
+        // deleted from disk, not just hidden.
         for (int i = 0; i < saveGameFiles.Length; i++)
         {
             SaveLoad.instance.LoadFileIntoSaveGame(saveGameFiles[i].FullName, save);

@@ -125,8 +125,10 @@ public class StartupTest : World
 		{
 			Save("a.save", 100, 2, 7200);
 			Save("b.save", 100, 5, 90000);
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "notes.txt"), "not a save");
 		});
 		string list = Keys("DownArrow", "DownArrow", "Return", "look");
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "notes.txt")));
 		Assert.Contains("Location: \"Florid Peak\"", list);
 		Assert.Contains("HoursPlayed: \"02h:00m\"", list);
 		Assert.Contains("Location: \"Mottled Swamp\"", list);
