@@ -6,10 +6,11 @@ public class BeamSpell : MonoBehaviour{
 	IBeam beamComponent;
 	InputControl input;
 	/// <summary>
-	/// Cost is per second and truncated to a whole number each frame. At 60 fps, 20 per second is
-	/// 0.33 per frame, which truncates to 0.
+	/// Cost is per second. Ammo is spent in whole units, so at 60 fps the 0.33 per frame of 20 per
+	/// second is owed until it adds up to one.
 	/// </summary>
 	public float ammoPerSecond = 20;
+	float ammoOwed;
 	
 	// Use this for initialization
 	void Start (){
@@ -34,8 +35,9 @@ public class BeamSpell : MonoBehaviour{
         beamComponent.SetDirection(spell.barrelOrigin.transform.position, spell.aimTargetPos, spell.aimVector, spell.aimTargetNormal);
 		
 		if(input.fireHold && spell.isReady){
-			float cost = ammoPerSecond * Time.deltaTime;
-			spell.ConsumeAmmo((int)cost);
+			ammoOwed += ammoPerSecond * Time.deltaTime;
+			spell.ConsumeAmmo((int)ammoOwed);
+			ammoOwed -= (int)ammoOwed;
             beamComponent.TurnOn();
 		}else{
             beamComponent.TurnOff();
