@@ -177,8 +177,7 @@ public class BeamGenerator : MonoBehaviour {
 			AddBasicFalloffKeys (noiseFalloff);
 
 		if (placeLights) {
-			// maxLights must be at least 2, because PlaceLights divides by maxLights - 1 when
-			// spreading lights along the beam.
+			// PlaceLights spreads the lights along the beam; a single light sits at its start.
 			lights = new Light[maxLights];
 			for (int i = 0; i < maxLights; i++) {
 				GameObject lightObj = new GameObject ("beam_light");
@@ -333,7 +332,7 @@ public class BeamGenerator : MonoBehaviour {
 		for (int i = 0; i < maxLights; i++)
 		{
 			// Spreads lights from 0 to 1 inclusive, for example 4 lights at u = 0, 1/3, 2/3, 1.
-			var u = (float)i / (float)(maxLights - 1);
+			var u = maxLights > 1 ? (float)i / (float)(maxLights - 1) : 0f;
 			lights [i].transform.localPosition = GetPointOnBeam (u);
 			lights [i].enabled = on;
 			lights [i].intensity = intensity * lightScale;
