@@ -190,7 +190,7 @@ public abstract class Biome {
 			// prop leaves no partial marks.
 			for (int x = min.x; x < max.x && canPlace; x++) {
 				for (int z = min.z; z < max.z; z++) {
-					flat_idx = x * mapSize.x + z;
+					flat_idx = x * mapSize.z + z;
 					if (assetMask[flat_idx]) {
 						canPlace = false;
 						break;
@@ -202,7 +202,7 @@ public abstract class Biome {
 			}
 			for (int x = min.x; x < max.x; x++) {
 				for (int z = min.z; z < max.z; z++) {
-					flat_idx = x * mapSize.x + z;
+					flat_idx = x * mapSize.z + z;
 					assetMask[flat_idx] = true;
 				}
 			}
@@ -322,7 +322,7 @@ public abstract class Biome {
 				color_index = (int)tmp % 3;
 				for (int i=0; i<chunk_size; i++) {
 					for (int j=0; j<chunk_size; j++) {
-						arr_index = (x * chunk_size + i) * mapSize.x + (z * chunk_size + j);
+						arr_index = (x * chunk_size + i) * mapSize.z + (z * chunk_size + j);
 						biomeMask[arr_index] = colors[color_index];
 					}
 				}
@@ -351,15 +351,15 @@ public abstract class Biome {
 					int xplus1 = x < x_size - 1 ? x + 1 : x_size - 1;
 					int xplus2 = x < x_size - 2 ? x + 2 : x_size - 1;
 
-					tmp += biomeMask[xminus2 * x_size + z];
-					tmp += biomeMask[xminus1 * x_size + z];
-					tmp += biomeMask[x * x_size + z];
-					tmp += biomeMask[xplus1 * x_size + z];
-					tmp += biomeMask[xplus2 * x_size + z];
+					tmp += biomeMask[xminus2 * z_size + z];
+					tmp += biomeMask[xminus1 * z_size + z];
+					tmp += biomeMask[x * z_size + z];
+					tmp += biomeMask[xplus1 * z_size + z];
+					tmp += biomeMask[xplus2 * z_size + z];
 
 					// The X pass writes into the other buffer. The Z pass then runs in place on
 					// that buffer.
-					src[x * x_size + z] = tmp * coeff;
+					src[x * z_size + z] = tmp * coeff;
 				}
 			}
 			for (int x=0; x<mapSize.x; x++) {
@@ -371,7 +371,7 @@ public abstract class Biome {
 					int zplus1 = z < z_size - 1 ? z + 1 : z_size - 1;
 					int zplus2 = z < z_size - 2 ? z + 2 : z_size - 1;
 
-					int xval = x * x_size;
+					int xval = x * z_size;
 
 					tmp += src[xval + zplus2];
 					tmp += src[xval + zplus1];
@@ -391,7 +391,7 @@ public abstract class Biome {
 
 	public Vector3 GetBiomeColor(int x, int z)
 	{
-		return biomeMask[x * mapSize.x + z];
+		return biomeMask[x * mapSize.z + z];
 	}
 
 	/// <summary>
@@ -402,7 +402,7 @@ public abstract class Biome {
 		if (targetColor == BiomeColor.ANY) {
 			return true;
 		}
-		Vector3 bioColor = biomeMask[x * mapSize.x + z];
+		Vector3 bioColor = biomeMask[x * mapSize.z + z];
 		switch(targetColor) {
 			case BiomeColor.RED:
 				return bioColor.x > 0.5f;
@@ -448,7 +448,7 @@ public abstract class Biome {
 				flat_idx = (int)tmp % 128;
 				for (int i=0; i<chunk_size; i++) {
 					for (int j=0; j<chunk_size; j++) {
-						int final_flat_idx = (x * chunk_size + i) * mapSize.x + (z * chunk_size + j);
+						int final_flat_idx = (x * chunk_size + i) * mapSize.z + (z * chunk_size + j);
 						voronoiMap[final_flat_idx] = flat_idx;
 						worldMask[final_flat_idx] = 1;
 					}
@@ -521,7 +521,7 @@ public abstract class Biome {
 						SetMask(pos.x, pos.z, 0f);
 						// The circle is also claimed in assetMask, so props never land inside a
 						// landmark cut-out.
-						assetMask[pos.x * mapSize.x + pos.z] = true;
+						assetMask[pos.x * mapSize.z + pos.z] = true;
 					}
 				}
 			}
@@ -544,13 +544,13 @@ public abstract class Biome {
 					int xplus1 = x < x_size - 1 ? x + 1 : x_size - 1;
 					int xplus2 = x < x_size - 2 ? x + 2 : x_size - 1;
 
-					tmp2 += worldMask[xminus2 * x_size + z];
-					tmp2 += worldMask[xminus1 * x_size + z];
-					tmp2 += worldMask[x * x_size + z];
-					tmp2 += worldMask[xplus1 * x_size + z];
-					tmp2 += worldMask[xplus2 * x_size + z];
+					tmp2 += worldMask[xminus2 * z_size + z];
+					tmp2 += worldMask[xminus1 * z_size + z];
+					tmp2 += worldMask[x * z_size + z];
+					tmp2 += worldMask[xplus1 * z_size + z];
+					tmp2 += worldMask[xplus2 * z_size + z];
 
-					src[x * x_size + z] = tmp2 * coeff;
+					src[x * z_size + z] = tmp2 * coeff;
 				}
 			}
 			for (int x=0; x<mapSize.x; x++) {
@@ -562,7 +562,7 @@ public abstract class Biome {
 					int zplus1 = z < z_size - 1 ? z + 1 : z_size - 1;
 					int zplus2 = z < z_size - 2 ? z + 2 : z_size - 1;
 
-					int xval = x * x_size;
+					int xval = x * z_size;
 					tmp2 += src[xval + zplus2];
 					tmp2 += src[xval + zplus1];
 					tmp2 += src[xval + z];
@@ -577,18 +577,18 @@ public abstract class Biome {
 	}
 
 	private int GetVoronoi(int x, int z) {
-		return voronoiMap[x * mapSize.x + z];
+		return voronoiMap[x * mapSize.z + z];
 	}
 	private void SetVoronoi(int x, int z, int val) {
-		voronoiMap[x * mapSize.x + z] = val;
+		voronoiMap[x * mapSize.z + z] = val;
 	}
 
 	private void SetMask(int x, int z, float val) {
-		worldMask[x * mapSize.x + z] = val;
+		worldMask[x * mapSize.z + z] = val;
 	}
 
 	public float GetWorldMask(int x, int z) {
-		return worldMask[x * mapSize.x + z];
+		return worldMask[x * mapSize.z + z];
 	}
 	/// <summary>
 	/// Returns 0 (no land) outside the map, so callers can sample neighbours freely.
@@ -597,7 +597,7 @@ public abstract class Biome {
 		if (x < 0 || x >= mapSize.x || z < 0 || z >= mapSize.z) {
 			return 0;
 		}
-		return worldMask[x * mapSize.x + z];
+		return worldMask[x * mapSize.z + z];
 	}
 
 	/// <summary>

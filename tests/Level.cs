@@ -9,9 +9,9 @@ public abstract class LevelWorld : World
 {
 	/// <summary>
 	/// Starts procedural_level from a new game's save set to the biome, on a terrain of the given
-	/// chunk count a side (0: the game's own size).
+	/// chunk count a side (0: the game's own size), or along x and z.
 	/// </summary>
-	protected TerrainManager LoadLevel(int biome, int chunksAlong)
+	protected TerrainManager LoadLevel(int biome, int chunksAlong, int chunksAlongZ = 0)
 	{
 		SaveLoad save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
 		save.CreateNewGameData();
@@ -21,7 +21,8 @@ public abstract class LevelWorld : World
 			Engine.Build(() =>
 			{
 				TerrainData data = new GameObject("TerrainData").AddComponent<TerrainData>();
-				data.chunksAlongX = data.chunksAlongZ = chunksAlong;
+				data.chunksAlongX = chunksAlong;
+				data.chunksAlongZ = chunksAlongZ > 0 ? chunksAlongZ : chunksAlong;
 			});
 		}
 		Engine.LoadScene("procedural_level");

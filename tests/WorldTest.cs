@@ -28,6 +28,14 @@ public class WorldTest : LevelWorld
 	}
 
 	[Fact]
+	public void AWorldLongerAlongXThanZGenerates()
+	{
+		TerrainManager terrain = LoadLevel(1, 12, 10);
+		RunUntil(() => terrain.chunks_active.Count >= 20);
+		Assert.Contains(terrain.chunks_active.Values, c => !c.isEmpty && c.voxels.rawVoxels.Any(v => v != 0));
+	}
+
+	[Fact]
 	public void LevelStartsWithThePlayerOnTheShip()
 	{
 		LoadLevel(1, 0);
